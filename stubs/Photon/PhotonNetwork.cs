@@ -1,0 +1,392 @@
+// Stand-in for PUN's PhotonNetwork and MonoBehaviourPunCallbacks, written from the calls in
+// src/; not Photon's code. There is no network: the server and its rooms live in this process
+// (PhotonServer), and callbacks are delivered at once.
+using System.Collections.Generic;
+using Photon.Realtime;
+using UnityEngine;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
+
+namespace Photon.Pun
+{
+    /// <summary>
+    /// Receives the client's callbacks while enabled on an active GameObject.
+    /// </summary>
+    public class MonoBehaviourPunCallbacks : MonoBehaviour
+    {
+        public virtual void OnConnectedToMaster()
+        {
+        }
+
+        public virtual void OnJoinedLobby()
+        {
+        }
+
+        public virtual void OnRoomListUpdate(List<RoomInfo> roomList)
+        {
+        }
+
+        public virtual void OnJoinedRoom()
+        {
+        }
+
+        public virtual void OnJoinRoomFailed(short returnCode, string message)
+        {
+        }
+
+        public virtual void OnPlayerPropertiesUpdate(Player targetPlayer, Hashtable changedProps)
+        {
+        }
+    }
+
+    /// <summary>
+    /// The local client. What the client may not do in its current state is only logged.
+    /// </summary>
+    public static class PhotonNetwork
+    {
+        public static bool AutomaticallySyncScene { get; set; }
+
+        public static ClientState NetworkClientState
+        {
+            get { return PhotonServer.state; }
+        }
+
+        public static bool InLobby
+        {
+            get { return PhotonServer.state == ClientState.JoinedLobby; }
+        }
+
+        public static Player LocalPlayer
+        {
+            get { return PhotonServer.localPlayer; }
+        }
+
+        /// <summary>
+        /// The players of the current room by actor number, or just the local player when in no
+        /// room.
+        /// </summary>
+        public static Player[] PlayerList
+        {
+            get
+            {
+                if (PhotonServer.localRoom == null)
+                {
+                    return new Player[] { PhotonServer.localPlayer };
+                }
+                List<Player> players = new List<Player>(PhotonServer.localRoom.Players);
+                players.Sort((x, y) => x.ActorNumber.CompareTo(y.ActorNumber));
+                return players.ToArray();
+            }
+        }
+
+        /// <summary>
+        /// Connects to the master server; then OnConnectedToMaster.
+        /// </summary>
+        public static bool ConnectUsingSettings()
+        {
+            ClientState state = PhotonServer.state;
+            if (state != ClientState.PeerCreated && state != ClientState.Disconnected)
+            {
+                Debug.Log("ConnectUsingSettings() failed. Can only connect while in state 'Disconnected'. Current state: " + state);
+                return false;
+            }
+            PhotonServer.state = ClientState.ConnectingToMasterServer;
+            PhotonServer.state = ClientState.ConnectedToMasterServer;
+            PhotonServer.Deliver(cb => cb.OnConnectedToMaster());
+            return true;
+        }
+
+        /// <summary>
+        /// Enters the lobby; then OnJoinedLobby, and OnRoomListUpdate with the open, visible rooms
+        /// that have space.
+        /// </summary>
+        public static bool JoinLobby()
+        {
+            if (PhotonServer.state != ClientState.ConnectedToMasterServer)
+            {
+                Debug.Log("JoinLobby() failed. Can only join a lobby when connected to the master server and not in a room or lobby. Current state: " + PhotonServer.state);
+                return false;
+            }
+            PhotonServer.state = ClientState.JoiningLobby;
+            PhotonServer.state = ClientState.JoinedLobby;
+            PhotonServer.Deliver(cb => cb.OnJoinedLobby());
+            if (InLobby)
+            {
+                PhotonServer.DeliverRoomList(PhotonServer.ListedRooms());
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Joins the oldest open, visible room with space; then OnJoinedRoom. With no such room:
+        /// OnJoinRoomFailed(32760, "No match found").
+        /// </summary>
+        public static bool JoinRandomRoom()
+        {
+            if (!CanMatchmake("JoinRandomRoom()"))
+            {
+                return false;
+            }
+            foreach (PhotonServer.ServerRoom room in PhotonServer.rooms)
+            {
+                if (room.IsOpen && room.IsVisible && room.HasSpace)
+                {
+                    PhotonServer.JoinLocal(room);
+                    return true;
+                }
+            }
+            PhotonServer.Deliver(cb => cb.OnJoinRoomFailed(32760, "No match found"));
+            return true;
+        }
+
+        /// <summary>
+        /// Creates an open, visible room with the local player in it; then OnJoinedRoom. A name
+        /// already taken is only logged.
+        /// </summary>
+        public static bool CreateRoom(string roomName, RoomOptions roomOptions = null)
+        {
+            if (!CanMatchmake("CreateRoom()"))
+            {
+                return false;
+            }
+            if (string.IsNullOrEmpty(roomName))
+            {
+                roomName = System.Guid.NewGuid().ToString();
+            }
+            if (PhotonServer.FindRoom(roomName) != null)
+            {
+                Debug.Log("CreateRoom() failed. A game with the name '" + roomName + "' already exists.");
+                return false;
+            }
+            PhotonServer.ServerRoom room = PhotonServer.AddRoom(roomName, roomOptions != null ? roomOptions.MaxPlayers : (byte)0);
+            PhotonServer.JoinLocal(room);
+            return true;
+        }
+
+        /// <summary>
+        /// Leaves the current room, which closes when no one is left in it. The client goes back
+        /// to the master server: OnConnectedToMaster.
+        /// </summary>
+        public static bool LeaveRoom()
+        {
+            if (PhotonServer.localRoom == null)
+            {
+                Debug.Log("LeaveRoom() failed. The client is not in a room. Current state: " + PhotonServer.state);
+                return false;
+            }
+            PhotonServer.state = ClientState.Leaving;
+            PhotonServer.RemovePlayer(PhotonServer.localRoom, PhotonServer.localPlayer);
+            PhotonServer.localRoom = null;
+            PhotonServer.state = ClientState.ConnectedToMasterServer;
+            PhotonServer.Deliver(cb => cb.OnConnectedToMaster());
+            return true;
+        }
+
+        private static bool CanMatchmake(string operation)
+        {
+            ClientState state = PhotonServer.state;
+            if (state != ClientState.ConnectedToMasterServer && state != ClientState.JoinedLobby)
+            {
+                Debug.Log(operation + " failed. The client must be on the master server and not in a room. Current state: " + state);
+                return false;
+            }
+            return true;
+        }
+    }
+
+    /// <summary>
+    /// The in-process game server. Besides serving PhotonNetwork, it lets the host program and
+    /// tests act as a second player, and starts a test afresh with Reset.
+    /// </summary>
+    public static class PhotonServer
+    {
+        internal class ServerRoom
+        {
+            public string Name;
+            public byte MaxPlayers;
+            public bool IsOpen = true;
+            public bool IsVisible = true;
+            public readonly List<Player> Players = new List<Player>();
+            public int LastActorNumber;
+
+            public bool HasSpace
+            {
+                get { return MaxPlayers == 0 || Players.Count < MaxPlayers; }
+            }
+
+            public RoomInfo ToInfo(bool removedFromList)
+            {
+                return new RoomInfo(Name, Players.Count, MaxPlayers, IsOpen, IsVisible, removedFromList);
+            }
+        }
+
+        internal static readonly List<ServerRoom> rooms = new List<ServerRoom>();
+        internal static Player localPlayer = new Player("", true);
+        internal static ServerRoom localRoom;
+        internal static ClientState state = ClientState.PeerCreated;
+
+        /// <summary>
+        /// All rooms on the server, as copies.
+        /// </summary>
+        public static RoomInfo[] Rooms
+        {
+            get
+            {
+                List<RoomInfo> infos = new List<RoomInfo>();
+                foreach (ServerRoom room in rooms)
+                {
+                    infos.Add(room.ToInfo(false));
+                }
+                return infos.ToArray();
+            }
+        }
+
+        /// <summary>
+        /// The name of the local player's room, or null.
+        /// </summary>
+        public static string LocalRoomName
+        {
+            get { return localRoom != null ? localRoom.Name : null; }
+        }
+
+        /// <summary>
+        /// Another player creates an open, visible room and is in it. If the local player is in
+        /// the lobby it gets OnRoomListUpdate with that room. Returns the other player.
+        /// </summary>
+        public static Player RemoteCreatesRoom(string name, byte maxPlayers, string nickName = "Remote")
+        {
+            if (FindRoom(name) != null)
+            {
+                throw new System.ArgumentException("A room named '" + name + "' already exists.");
+            }
+            ServerRoom room = AddRoom(name, maxPlayers);
+            Player remote = new Player(nickName, false);
+            AddPlayer(room, remote);
+            if (state == ClientState.JoinedLobby)
+            {
+                bool listed = room.HasSpace;
+                DeliverRoomList(new List<RoomInfo> { room.ToInfo(!listed) });
+            }
+            return remote;
+        }
+
+        /// <summary>
+        /// Another player joins the local player's room, then sets its custom properties (if any),
+        /// which gives OnPlayerPropertiesUpdate. Returns that player.
+        /// </summary>
+        public static Player RemoteJoinsLocalRoom(string nickName, Hashtable props)
+        {
+            if (localRoom == null)
+            {
+                throw new System.InvalidOperationException("The local player is not in a room.");
+            }
+            if (!localRoom.IsOpen || !localRoom.HasSpace)
+            {
+                throw new System.InvalidOperationException("The room '" + localRoom.Name + "' is closed or full.");
+            }
+            Player remote = new Player(nickName, false);
+            AddPlayer(localRoom, remote);
+            if (props != null && props.Count > 0)
+            {
+                remote.SetCustomProperties(props);
+            }
+            return remote;
+        }
+
+        /// <summary>
+        /// Clears every room and the connection, and makes a new local player.
+        /// </summary>
+        public static void Reset()
+        {
+            rooms.Clear();
+            localRoom = null;
+            localPlayer = new Player("", true);
+            state = ClientState.PeerCreated;
+            PhotonNetwork.AutomaticallySyncScene = false;
+        }
+
+        internal static ServerRoom FindRoom(string name)
+        {
+            foreach (ServerRoom room in rooms)
+            {
+                if (room.Name == name)
+                {
+                    return room;
+                }
+            }
+            return null;
+        }
+
+        internal static ServerRoom AddRoom(string name, byte maxPlayers)
+        {
+            ServerRoom room = new ServerRoom { Name = name, MaxPlayers = maxPlayers };
+            rooms.Add(room);
+            return room;
+        }
+
+        internal static void AddPlayer(ServerRoom room, Player player)
+        {
+            room.LastActorNumber++;
+            player.ActorNumber = room.LastActorNumber;
+            room.Players.Add(player);
+        }
+
+        internal static void RemovePlayer(ServerRoom room, Player player)
+        {
+            room.Players.Remove(player);
+            player.ActorNumber = -1;
+            if (room.Players.Count == 0)
+            {
+                rooms.Remove(room);
+            }
+        }
+
+        internal static void JoinLocal(ServerRoom room)
+        {
+            state = ClientState.Joining;
+            AddPlayer(room, localPlayer);
+            localRoom = room;
+            state = ClientState.Joined;
+            Deliver(cb => cb.OnJoinedRoom());
+        }
+
+        internal static List<RoomInfo> ListedRooms()
+        {
+            List<RoomInfo> list = new List<RoomInfo>();
+            foreach (ServerRoom room in rooms)
+            {
+                if (room.IsOpen && room.IsVisible && room.HasSpace)
+                {
+                    list.Add(room.ToInfo(false));
+                }
+            }
+            return list;
+        }
+
+        internal static void DeliverRoomList(List<RoomInfo> roomList)
+        {
+            Deliver(cb => cb.OnRoomListUpdate(new List<RoomInfo>(roomList)));
+        }
+
+        internal static void PropertiesChanged(Player player, Hashtable changedProps)
+        {
+            if (localRoom != null && localRoom.Players.Contains(player))
+            {
+                Deliver(cb => cb.OnPlayerPropertiesUpdate(player, new Hashtable(changedProps)));
+            }
+        }
+
+        /// <summary>
+        /// Calls every enabled MonoBehaviourPunCallbacks on an active GameObject, at once.
+        /// </summary>
+        internal static void Deliver(System.Action<MonoBehaviourPunCallbacks> callback)
+        {
+            foreach (MonoBehaviourPunCallbacks target in Object.FindObjectsOfType<MonoBehaviourPunCallbacks>())
+            {
+                if (target != null && target.enabled)
+                {
+                    callback(target);
+                }
+            }
+        }
+    }
+}
