@@ -272,14 +272,13 @@ namespace GameHost
             var (type, effect) = Parts[index];
             Collider2D col = go.AddComponent<Collider2D>();
             col.isTrigger = type == Weapon.Type.Chainsaw || type == Weapon.Type.Blade;
-            go.AddComponent<AudioSource>();
+            go.AddComponent<AudioSource>().loop = type == Weapon.Type.Chainsaw;
             Weapon w = go.AddComponent<Weapon>();
             w.WeaponType = type;
             w.IDType = effect;
             w.IDChooseWeapon = index;
             w.Parent = car;
             w.AudioWeapon = new AudioClip(type + "Sound");
-            w.EfxCuaMay = Obj(name + "_Efx", go.transform, false, 0.5f, 0);
             w.Rotate = type == Weapon.Type.Forlift ? -1f : 0f;
             if (type == Weapon.Type.Blade || type == Weapon.Type.Forlift)
             {
@@ -292,6 +291,8 @@ namespace GameHost
             {
                 w.anim = Skel(Obj(name + "_Anim", go.transform), Anim("idle", 1f), Anim("shot", 0.5f, (0.1f, "shoot")));
             }
+            // After the sprites: blades and the forklift read their sprites as children 0 and 1.
+            w.EfxCuaMay = Obj(name + "_Efx", go.transform, false, 0.5f, 0);
             if (type == Weapon.Type.Canon)
             {
                 w.PrefabBullet = effect == 1 ? bulletSmall : bulletBig;
@@ -313,6 +314,7 @@ namespace GameHost
             w.AI = ai;
             w.ID = index;
             w.IDComponent = index;
+            w.Health = 50 + 10 * index;
             w.type = WheelControl.TypeComponent.Whell;
             w.EFXBanhxe = dust;
             return go;
@@ -452,7 +454,8 @@ namespace GameHost
                 w.WeaponName = it.item;
                 w.Star = Enumerable.Range(0, 5).Select(i => Obj(it.item + "Star" + (i + 1), go.transform, false)).ToArray();
                 bool byHealth = it.type == ChooseWeapon.TypeComponent.Car || it.type == ChooseWeapon.TypeComponent.Whell || it.type == ChooseWeapon.TypeComponent.Forlift;
-                w.BasicHealth = it.type == ChooseWeapon.TypeComponent.Car ? 200 + 50 * it.idType : byHealth ? 50 + 10 * it.id : 20 + 5 * it.id;
+                // Damage parts carry no health: CheckValue saves health only for the health types.
+                w.BasicHealth = it.type == ChooseWeapon.TypeComponent.Car ? 200 + 50 * it.idType : byHealth ? 50 + 10 * it.id : 0;
                 w.BasicDame = byHealth ? 0 : 30 + 10 * it.id;
                 w.IndexDame = 5;
                 w.IndexHealth = 10;
@@ -526,10 +529,11 @@ namespace GameHost
             Btn("BtnMusic", t, () => menu.BtnMusic());
             Btn("BtnLanguage", t, () => menu.BtnLanguage());
             Btn("BtnBackSetting", t, () => menu.BtnBackSetting());
-            menu.ImgSoundOn = new[] { Obj("ImgSoundOn", t) };
-            menu.ImgSoundOff = new[] { Obj("ImgSoundOff", t, false) };
-            menu.ImgMusicOn = new[] { Obj("ImgMusicOn", t) };
-            menu.ImgMusicOff = new[] { Obj("ImgMusicOff", t, false) };
+            // The on/off images carry a label so that print shows which one is up.
+            menu.ImgSoundOn = new[] { Label("ImgSoundOn", t, "Sound on").gameObject };
+            menu.ImgSoundOff = new[] { Label("ImgSoundOff", t, "Sound off", false).gameObject };
+            menu.ImgMusicOn = new[] { Label("ImgMusicOn", t, "Music on").gameObject };
+            menu.ImgMusicOff = new[] { Label("ImgMusicOff", t, "Music off", false).gameObject };
             menu.LabelCurrentLanguage = Label("LabelCurrentLanguage", t, "English");
             menu.KhungLanguage = Obj("KhungLanguage", t, false);
             string[] languages = { "English", "Tieng Viet" };

@@ -78,6 +78,7 @@ namespace GameHost
 
         public static string Tap(string name)
         {
+            Engine.StartPass();
             GameObject go = Engine.SceneObjects().FirstOrDefault(g => g.name == name && CanTap(g));
             if (go == null) return name + " can't be tapped now";
             go.GetComponent<Button>().onClick();
@@ -87,6 +88,7 @@ namespace GameHost
         /// <summary>The pointer over the object, then the garage's touch handler, which raycasts from it.</summary>
         public static string Touch(string name)
         {
+            Engine.StartPass();
             Input.mousePosition = Camera.main.WorldToScreenPoint(Find(name).transform.position);
             MenuControl.Menu.Control();
             return "";
@@ -95,6 +97,7 @@ namespace GameHost
         /// <summary>Enter at once, Stay each fixed step for the seconds given, then Exit, to both objects.</summary>
         public static string Contact(bool trigger, string a, string b, float seconds)
         {
+            Engine.StartPass();
             GameObject ga = Find(a), gb = Find(b);
             Collider2D ca = ga.GetComponent<Collider2D>(), cb = gb.GetComponent<Collider2D>();
             Func<bool> touching = () => ca != null && cb != null && ga.activeInHierarchy && gb.activeInHierarchy
@@ -123,6 +126,15 @@ namespace GameHost
             sb.AppendLine("time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s");
             foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
                 sb.AppendLine("label " + label.name + ": " + label.text);
+            foreach (UISprite s in UnityEngine.Object.FindObjectsOfType<UISprite>().Where(s => s.spriteName != ""))
+                sb.AppendLine("sprite " + s.name + ": " + s.spriteName);
+            foreach (AudioSource a in UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying && a.clip != null))
+                sb.AppendLine("audio " + a.name + ": " + a.clip.name + " volume " + a.volume.ToString(CultureInfo.InvariantCulture)
+                    + (a.loop ? " loop" : "") + (a.mute ? " muted" : ""));
+            sb.AppendLine("camera size " + Camera.main?.orthographicSize.ToString(CultureInfo.InvariantCulture) + " targets "
+                + string.Join(", ", Camera.main?.GetComponent<Com.LuisPedroFonseca.ProCamera2D.ProCamera2D>()?.CameraTargets.Select(t => t.name) ?? new string[0]));
+            foreach (Car c in UnityEngine.Object.FindObjectsOfType<Car>())
+                sb.AppendLine("car " + c.name + ": " + string.Join(", ", c.Weapon1.Concat(c.Weapon2).Concat(c.FrontWheel).Concat(c.BackWheel).Where(p => p.activeSelf).Select(p => p.name)));
             sb.AppendLine("buttons: " + string.Join(", ", Engine.SceneObjects().Where(CanTap).Select(g => g.name)));
             foreach (string text in GUI.drawn) sb.AppendLine("gui: " + text);
             return sb.ToString().TrimEnd();

@@ -153,6 +153,7 @@ public class Car : MonoBehaviour
                 CurrentWeapon2 = Weapon2[5];
 
                 PlayerPrefs.SetInt("IDWeapon2AI", 5);
+                PlayerPrefs.SetInt("DameWeapon2AI", (int)CurrentWeapon2.GetComponent<Weapon>().Dame);
             }else
             {
                 PlayerPrefs.SetInt("IDWeapon2AI", 10);
@@ -163,6 +164,7 @@ public class Car : MonoBehaviour
             CurrentWeapon1 = null;
             PlayerPrefs.SetInt("IDWeapon1AI", 10);
             PlayerPrefs.SetInt("DameWeapon1AI", 0);
+            PlayerPrefs.SetInt("IDWeapon2AI", 10);
         }
 
         // Past level 50 the second slot is rolled again and overrides the choice made above.
@@ -233,6 +235,7 @@ public class Car : MonoBehaviour
                 }
 
                 PlayerPrefs.SetInt("IDFrontWheelAI", R);
+                PlayerPrefs.SetInt("HealthFrontWheelAI", RigFrontWheel.GetComponent<WheelControl>().Health);
             }else
             {
                 PlayerPrefs.SetInt("IDFrontWheelAI", 10);
@@ -255,6 +258,7 @@ public class Car : MonoBehaviour
                 }
 
                 PlayerPrefs.SetInt("IDBackWheelAI", N);
+                PlayerPrefs.SetInt("HealthBackWheelAI", RigBackWheel.GetComponent<WheelControl>().Health);
             }else
             {
                 PlayerPrefs.SetInt("IDBackWheelAI", 10);
@@ -316,9 +320,8 @@ public class Car : MonoBehaviour
                         J[0].connectedBody = RigFrontWheel;
                     }
 
-                    // Wheel health comes from "HealthFrontWheelAI" and "HealthBackWheelAI".
-                    // SetupAI does not write these keys, so they stay at the PlayerPrefs default
-                    // until something else sets them.
+                    // Wheel health comes from "HealthFrontWheelAI" and "HealthBackWheelAI",
+                    // which SetupAI saves with the wheel ids.
                     RigFrontWheel.GetComponent<WheelControl>().Health = PlayerPrefs.GetInt("HealthFrontWheelAI");
                 }
 

@@ -222,6 +222,7 @@ public class ChooseWeapon : MonoBehaviour
                 // IgnoreCollision is still called on the car that was active before the switch,
                 // not on the newly shown one.
                 CurrentCar.IgnoreCollision();
+                CurrentCar = Menu.Car[ID].GetComponent<Car>();
                 Menu.IDCurrentCar = ID;
                 foreach (UISprite a in Menu.STT)
                 {

@@ -114,7 +114,7 @@ public class GameControl : MonoBehaviour
             BtnX2Coin.gameObject.SetActive(false);
         });
         UnityEvent unityEvent2 = new UnityEvent();
-        unityEvent.AddListener(() =>
+        unityEvent2.AddListener(() =>
         {
             BtnX2Coin.gameObject.SetActive(false);
         });

@@ -164,6 +164,7 @@ public class MenuControl : MonoBehaviourPunCallbacks
         {
             ControlBtnSound(false, true);
         }
+        Sound.soundOff = PlayerPrefs.GetInt("sound") != 0;
 
         if(PlayerPrefs.GetInt("music") == 0)
         {
@@ -173,6 +174,7 @@ public class MenuControl : MonoBehaviourPunCallbacks
         {
             ControlBtnMusic(false, true);
         }
+        Music.musicOff = PlayerPrefs.GetInt("music") != 0;
 
         // Connect Online
         PhotonNetwork.ConnectUsingSettings();
@@ -431,6 +433,7 @@ public class MenuControl : MonoBehaviourPunCallbacks
     }
     public void BackToIdleMenu()
     {
+        CurrentCar = Car[PlayerPrefs.GetInt("Car")].transform.GetComponent<Car>();
         StartCoroutine(Chuyencanh(false, true));
         foreach(TweenScale tween in TweenBtnMenu)
         {
@@ -882,6 +885,10 @@ public class MenuControl : MonoBehaviourPunCallbacks
     }
     void UpdateRoomListView()
     {
+        foreach (Transform child in GridRoom.transform)
+        {
+            Destroy(child.gameObject);
+        }
         foreach (RoomInfo info in cachedRoomList.Values)
         {
             GameObject entry = Instantiate(RoomPrefabs);
@@ -945,14 +952,17 @@ public class MenuControl : MonoBehaviourPunCallbacks
         PhotonNetwork.LocalPlayer.SetCustomProperties(damePhotonPlayer1);
         Hashtable indexAI = new Hashtable() { { "body", IDCurrentCar} };
         PhotonNetwork.LocalPlayer.SetCustomProperties(indexAI);
-        indexAI = new Hashtable() { { "weapon1", PlayerPrefs.GetInt("Weapon1") } };
-        PhotonNetwork.LocalPlayer.SetCustomProperties(indexAI);
-        indexAI = new Hashtable() { { "weapon2", PlayerPrefs.GetInt("Weapon2") } };
-        PhotonNetwork.LocalPlayer.SetCustomProperties(indexAI);
-        indexAI = new Hashtable() { { "frontwheel", PlayerPrefs.GetInt("FrontWheel") } };
-        PhotonNetwork.LocalPlayer.SetCustomProperties(indexAI);
-        indexAI = new Hashtable() { { "backwheel", PlayerPrefs.GetInt("BackWheel") } };
-        PhotonNetwork.LocalPlayer.SetCustomProperties(indexAI);
+        // The garage saves each part per car as its index + 1, with 0 and 10 for an empty slot,
+        // which is not sent; the receiving side indexes the part arrays with what it gets.
+        foreach (string part in new string[] { "Weapon1", "Weapon2", "FrontWheel", "BackWheel" })
+        {
+            int saved = PlayerPrefs.GetInt(part + (IDCurrentCar + 1));
+            if (saved != 0 && saved != 10)
+            {
+                indexAI = new Hashtable() { { part.ToLower(), saved - 1 } };
+                PhotonNetwork.LocalPlayer.SetCustomProperties(indexAI);
+            }
+        }
     }
     #endregion
     public override void OnPlayerPropertiesUpdate(Player target, Hashtable changedProps)
@@ -969,6 +979,7 @@ public class MenuControl : MonoBehaviourPunCallbacks
                 AI[(int)index].GetComponent<AI>().ChangeSpeedStartGame(-400, 500,500);
                 if (isStart)
                 {
+                    GameControl.gamecontrol.listCar.Add(Car[IDCurrentCar]);
                     GameControl.gamecontrol.listCar.Add(AI[(int)index].gameObject);
                     ControlStartGamePhoton();
                 }

@@ -225,22 +225,6 @@ namespace Photon.Pun
         internal static ClientState state = ClientState.PeerCreated;
 
         /// <summary>
-        /// All rooms on the server, as copies.
-        /// </summary>
-        public static RoomInfo[] Rooms
-        {
-            get
-            {
-                List<RoomInfo> infos = new List<RoomInfo>();
-                foreach (ServerRoom room in rooms)
-                {
-                    infos.Add(room.ToInfo(false));
-                }
-                return infos.ToArray();
-            }
-        }
-
-        /// <summary>
         /// The name of the local player's room, or null.
         /// </summary>
         public static string LocalRoomName
@@ -267,6 +251,30 @@ namespace Photon.Pun
                 DeliverRoomList(new List<RoomInfo> { room.ToInfo(!listed) });
             }
             return remote;
+        }
+
+        /// <summary>
+        /// The players of another player's room change it: it opens or closes, shows or hides, and
+        /// players join or leave until it has the given number; with none left it is removed. If the
+        /// local player is in the lobby it gets OnRoomListUpdate with that room.
+        /// </summary>
+        public static void RemoteChangesRoom(string name, int players, bool isOpen = true, bool isVisible = true)
+        {
+            ServerRoom room = FindRoom(name);
+            room.IsOpen = isOpen;
+            room.IsVisible = isVisible;
+            while (room.Players.Count < players)
+            {
+                AddPlayer(room, new Player("Remote", false));
+            }
+            while (room.Players.Count > players)
+            {
+                RemovePlayer(room, room.Players[room.Players.Count - 1]);
+            }
+            if (state == ClientState.JoinedLobby)
+            {
+                DeliverRoomList(new List<RoomInfo> { room.ToInfo(players == 0 || !room.HasSpace) });
+            }
         }
 
         /// <summary>

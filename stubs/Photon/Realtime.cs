@@ -72,11 +72,6 @@ namespace Photon.Realtime
             PhotonServer.PropertiesChanged(this, new Hashtable(propertiesToSet));
             return true;
         }
-
-        public override string ToString()
-        {
-            return "#" + ActorNumber + " '" + NickName + "'";
-        }
     }
 
     /// <summary>
@@ -105,11 +100,6 @@ namespace Photon.Realtime
 
         /// <summary>True when this entry tells that the room left the lobby's list.</summary>
         public bool RemovedFromList { get; private set; }
-
-        public override string ToString()
-        {
-            return "Room '" + Name + "' " + PlayerCount + "/" + MaxPlayers;
-        }
     }
 
     /// <summary>
