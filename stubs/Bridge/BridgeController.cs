@@ -11,9 +11,6 @@ namespace LormeTix.Bridge
         /// <summary>How many interstitial ads were asked for.</summary>
         public int InterstitialAdsShown;
 
-        /// <summary>How many rewarded ads were asked for.</summary>
-        public int RewardedAdsShown;
-
         /// <summary>Set by a test to make rewarded ads fail instead of paying out.</summary>
         public bool RewardedAdFails;
 
@@ -27,7 +24,6 @@ namespace LormeTix.Bridge
         /// </summary>
         public void ShowRewardedAd(UnityEvent success, UnityEvent fail)
         {
-            RewardedAdsShown++;
             UnityEvent result = RewardedAdFails ? fail : success;
             if (result != null)
             {

@@ -2,16 +2,11 @@
 using UnityEngine;
 
 /// <summary>
-/// Lays out its children in rows of cells: left to right, then downwards.
+/// Lays out its active children in a row of cells, left to right.
 /// </summary>
 public class UIGrid : MonoBehaviour
 {
     public float cellWidth = 200f;
-    public float cellHeight = 200f;
-    /// <summary>Cells per row; 0 puts every child in one row.</summary>
-    public int maxPerLine = 0;
-    /// <summary>When true, inactive children take no cell.</summary>
-    public bool hideInactive = true;
 
     /// <summary>
     /// Places each child in its cell by setting its localPosition; z is kept.
@@ -19,22 +14,16 @@ public class UIGrid : MonoBehaviour
     public void Reposition()
     {
         int x = 0;
-        int y = 0;
         for (int i = 0; i < transform.childCount; i++)
         {
             Transform child = transform.GetChild(i);
-            if (hideInactive && !child.gameObject.activeSelf)
+            if (!child.gameObject.activeSelf)
             {
                 continue;
             }
             float z = child.localPosition.z;
-            child.localPosition = new Vector3(x * cellWidth, -y * cellHeight, z);
+            child.localPosition = new Vector3(x * cellWidth, 0f, z);
             x++;
-            if (maxPerLine > 0 && x >= maxPerLine)
-            {
-                x = 0;
-                y++;
-            }
         }
     }
 }

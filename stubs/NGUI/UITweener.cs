@@ -4,40 +4,20 @@ using UnityEngine;
 
 /// <summary>
 /// Base of the tweens. factor runs from 0 (from) to 1 (to) over duration seconds of scaled
-/// time while the component is enabled; a Once tween disables itself at its end.
+/// time while the component is enabled, and the tween disables itself at its end.
 /// </summary>
 public abstract class UITweener : MonoBehaviour
 {
-    public enum Style
-    {
-        Once,
-        Loop,
-        PingPong
-    }
-
-    public enum Direction
+    private enum Direction
     {
         Reverse = -1,
         Forward = 1
     }
 
-    public Style style = Style.Once;
     public float duration = 1f;
 
     private float mFactor;
     private Direction mDirection = Direction.Forward;
-
-    /// <summary>How far the tween is, from 0 to 1.</summary>
-    public float factor
-    {
-        get { return mFactor; }
-    }
-
-    /// <summary>The way the tween runs now: Forward goes towards to, Reverse towards from.</summary>
-    public Direction direction
-    {
-        get { return mDirection; }
-    }
 
     /// <summary>True while the tween is enabled, that is until it has reached its end.</summary>
     public bool isPlaying
@@ -95,32 +75,7 @@ public abstract class UITweener : MonoBehaviour
         float step = duration > 0f ? Time.deltaTime * amountPerDelta : 1f;
         mFactor += step * (int)mDirection;
 
-        if (style == Style.Loop)
-        {
-            if (mFactor > 1f)
-            {
-                mFactor -= (float)Math.Floor(mFactor);
-            }
-            else if (mFactor < 0f)
-            {
-                mFactor += (float)Math.Ceiling(-mFactor);
-            }
-        }
-        else if (style == Style.PingPong)
-        {
-            if (mFactor > 1f)
-            {
-                mFactor = Math.Max(0f, 2f - mFactor);
-                mDirection = Direction.Reverse;
-            }
-            else if (mFactor < 0f)
-            {
-                mFactor = Math.Min(1f, -mFactor);
-                mDirection = Direction.Forward;
-            }
-        }
-
-        if (style == Style.Once && (mFactor >= 1f && mDirection == Direction.Forward || mFactor <= 0f && mDirection == Direction.Reverse))
+        if (mFactor >= 1f && mDirection == Direction.Forward || mFactor <= 0f && mDirection == Direction.Reverse)
         {
             mFactor = Math.Max(0f, Math.Min(1f, mFactor));
             Sample(mFactor, true);
@@ -133,7 +88,7 @@ public abstract class UITweener : MonoBehaviour
     /// <summary>
     /// Applies the value at the given factor.
     /// </summary>
-    public void Sample(float factor, bool isFinished)
+    private void Sample(float factor, bool isFinished)
     {
         OnUpdate(Math.Max(0f, Math.Min(1f, factor)), isFinished);
     }

@@ -220,7 +220,7 @@ namespace Photon.Pun
         }
 
         internal static readonly List<ServerRoom> rooms = new List<ServerRoom>();
-        internal static Player localPlayer = new Player("", true);
+        internal static Player localPlayer = new Player("");
         internal static ServerRoom localRoom;
         internal static ClientState state = ClientState.PeerCreated;
 
@@ -243,7 +243,7 @@ namespace Photon.Pun
                 throw new System.ArgumentException("A room named '" + name + "' already exists.");
             }
             ServerRoom room = AddRoom(name, maxPlayers);
-            Player remote = new Player(nickName, false);
+            Player remote = new Player(nickName);
             AddPlayer(room, remote);
             if (state == ClientState.JoinedLobby)
             {
@@ -265,7 +265,7 @@ namespace Photon.Pun
             room.IsVisible = isVisible;
             while (room.Players.Count < players)
             {
-                AddPlayer(room, new Player("Remote", false));
+                AddPlayer(room, new Player("Remote"));
             }
             while (room.Players.Count > players)
             {
@@ -291,7 +291,7 @@ namespace Photon.Pun
             {
                 throw new System.InvalidOperationException("The room '" + localRoom.Name + "' is closed or full.");
             }
-            Player remote = new Player(nickName, false);
+            Player remote = new Player(nickName);
             AddPlayer(localRoom, remote);
             if (props != null && props.Count > 0)
             {
@@ -307,7 +307,7 @@ namespace Photon.Pun
         {
             rooms.Clear();
             localRoom = null;
-            localPlayer = new Player("", true);
+            localPlayer = new Player("");
             state = ClientState.PeerCreated;
             PhotonNetwork.AutomaticallySyncScene = false;
         }

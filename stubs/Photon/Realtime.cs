@@ -28,10 +28,9 @@ namespace Photon.Realtime
     {
         private readonly Hashtable customProperties = new Hashtable();
 
-        internal Player(string nickName, bool isLocal)
+        internal Player(string nickName)
         {
             NickName = nickName;
-            IsLocal = isLocal;
             ActorNumber = -1;
         }
 
@@ -39,8 +38,6 @@ namespace Photon.Realtime
 
         /// <summary>The player's number in its room, counted from 1; -1 when in no room.</summary>
         public int ActorNumber { get; internal set; }
-
-        public bool IsLocal { get; private set; }
 
         public Hashtable CustomProperties
         {

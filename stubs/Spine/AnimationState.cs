@@ -13,15 +13,13 @@ namespace Spine
         internal int passesDone;
         internal int nextEvent;
 
-        internal TrackEntry(int trackIndex, Animation animation, bool loop, float delay)
+        internal TrackEntry(Animation animation, bool loop, float delay)
         {
-            TrackIndex = trackIndex;
             Animation = animation;
             Loop = loop;
             Delay = delay;
         }
 
-        public int TrackIndex { get; private set; }
         public Animation Animation { get; private set; }
         public bool Loop { get; private set; }
 
@@ -37,37 +35,6 @@ namespace Spine
         public string AnimationName
         {
             get { return Animation.Name; }
-        }
-
-        /// <summary>
-        /// The time within the animation: it wraps when looping and holds at the end otherwise.
-        /// </summary>
-        public float AnimationTime
-        {
-            get
-            {
-                float duration = Animation.Duration;
-                if (duration <= 0f)
-                {
-                    return 0f;
-                }
-                if (Loop)
-                {
-                    return TrackTime % duration;
-                }
-                return Math.Min(TrackTime, duration);
-            }
-        }
-
-        /// <summary>True once the animation has played to its end at least once.</summary>
-        public bool IsComplete
-        {
-            get { return TrackTime >= Animation.Duration; }
-        }
-
-        public override string ToString()
-        {
-            return Animation.Name;
         }
     }
 
@@ -97,7 +64,7 @@ namespace Spine
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
             Track track = GetTrack(trackIndex);
-            TrackEntry entry = new TrackEntry(trackIndex, FindAnimation(animationName), loop, 0f);
+            TrackEntry entry = new TrackEntry(FindAnimation(animationName), loop, 0f);
             track.queue.Clear();
             track.current = entry;
             return entry;
@@ -114,7 +81,7 @@ namespace Spine
             Animation animation = FindAnimation(animationName);
             if (track.current == null)
             {
-                TrackEntry first = new TrackEntry(trackIndex, animation, loop, Math.Max(0f, delay));
+                TrackEntry first = new TrackEntry(animation, loop, Math.Max(0f, delay));
                 track.current = first;
                 return first;
             }
@@ -123,7 +90,7 @@ namespace Spine
             {
                 delay = Math.Max(0f, previous.Animation.Duration + delay);
             }
-            TrackEntry entry = new TrackEntry(trackIndex, animation, loop, delay);
+            TrackEntry entry = new TrackEntry(animation, loop, delay);
             track.queue.Add(entry);
             return entry;
         }
@@ -135,14 +102,6 @@ namespace Spine
         {
             Track track;
             return tracks.TryGetValue(trackIndex, out track) ? track.current : null;
-        }
-
-        /// <summary>
-        /// Empties the track.
-        /// </summary>
-        public void ClearTrack(int trackIndex)
-        {
-            tracks.Remove(trackIndex);
         }
 
         /// <summary>

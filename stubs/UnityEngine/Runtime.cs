@@ -15,35 +15,32 @@ namespace UnityEngine
 
         public static float time { get { return (float)now; } }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float timeScale { get { return scale; } set { scale = value; } }
 
         internal static void Advance(float frame)
         {
             deltaTime = frame * scale;
             now += deltaTime;
-            unscaledTime += frame;
         }
 
-        internal static void Reset() { now = 0; scale = 1f; deltaTime = 0; unscaledTime = 0; }
+        internal static void Reset() { now = 0; scale = 1f; deltaTime = 0; }
     }
 
     public enum KeyCode { None, Space, A, B, L, Q }
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
         public static Vector3 mousePosition;
 
-        public static bool GetKey(KeyCode key) { return held.Contains(key) || pressed.Contains(key); }
+        public static bool GetKey(KeyCode key) { return pressed.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }
 
         /// <summary>The host presses a key for the next frame.</summary>
         public static void Press(KeyCode key) { pressed.Add(key); }
 
         internal static void EndFrame() { pressed.Clear(); }
-        internal static void Reset() { held.Clear(); pressed.Clear(); mousePosition = Vector3.zero; }
+        internal static void Reset() { pressed.Clear(); mousePosition = Vector3.zero; }
     }
 
     public static class Screen
