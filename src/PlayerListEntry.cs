@@ -6,14 +6,12 @@ using UnityEngine;
 public class PlayerListEntry : MonoBehaviour
 {
     public UILabel PlayerNameText;
-    public int ActorNumber;
 
     /// <summary>
-    /// Remembers which player this row is for and shows the player's nick name.
+    /// Shows the player's nick name.
     /// </summary>
     public void Init(int actorNumber, string nickName)
     {
-        ActorNumber = actorNumber;
         PlayerNameText.text = nickName;
     }
 }

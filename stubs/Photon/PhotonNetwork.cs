@@ -84,12 +84,11 @@ namespace Photon.Pun
         public static bool ConnectUsingSettings()
         {
             ClientState state = PhotonServer.state;
-            if (state != ClientState.PeerCreated && state != ClientState.Disconnected)
+            if (state != ClientState.PeerCreated)
             {
-                Debug.Log("ConnectUsingSettings() failed. Can only connect while in state 'Disconnected'. Current state: " + state);
+                Debug.Log("ConnectUsingSettings() failed. Can only connect while not connected. Current state: " + state);
                 return false;
             }
-            PhotonServer.state = ClientState.ConnectingToMasterServer;
             PhotonServer.state = ClientState.ConnectedToMasterServer;
             PhotonServer.Deliver(cb => cb.OnConnectedToMaster());
             return true;
@@ -106,7 +105,6 @@ namespace Photon.Pun
                 Debug.Log("JoinLobby() failed. Can only join a lobby when connected to the master server and not in a room or lobby. Current state: " + PhotonServer.state);
                 return false;
             }
-            PhotonServer.state = ClientState.JoiningLobby;
             PhotonServer.state = ClientState.JoinedLobby;
             PhotonServer.Deliver(cb => cb.OnJoinedLobby());
             if (InLobby)
@@ -173,7 +171,6 @@ namespace Photon.Pun
                 Debug.Log("LeaveRoom() failed. The client is not in a room. Current state: " + PhotonServer.state);
                 return false;
             }
-            PhotonServer.state = ClientState.Leaving;
             PhotonServer.RemovePlayer(PhotonServer.localRoom, PhotonServer.localPlayer);
             PhotonServer.localRoom = null;
             PhotonServer.state = ClientState.ConnectedToMasterServer;
@@ -350,7 +347,6 @@ namespace Photon.Pun
 
         internal static void JoinLocal(ServerRoom room)
         {
-            state = ClientState.Joining;
             AddPlayer(room, localPlayer);
             localRoom = room;
             state = ClientState.Joined;

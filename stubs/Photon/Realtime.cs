@@ -11,14 +11,9 @@ namespace Photon.Realtime
     public enum ClientState
     {
         PeerCreated,
-        ConnectingToMasterServer,
         ConnectedToMasterServer,
-        JoiningLobby,
         JoinedLobby,
-        Joining,
-        Joined,
-        Leaving,
-        Disconnected
+        Joined
     }
 
     /// <summary>

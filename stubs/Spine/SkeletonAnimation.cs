@@ -54,17 +54,8 @@ namespace Spine.Unity
     [AttributeUsage(AttributeTargets.Field)]
     public class SpineEvent : Attribute
     {
-        public string dataField;
-        public string startsWith;
-        public bool includeNone;
-        public bool fallbackToTextField;
-
-        public SpineEvent(string startsWith = "", string dataField = "", bool includeNone = true, bool fallbackToTextField = false)
+        public SpineEvent(string startsWith, string dataField, bool includeNone, bool fallbackToTextField)
         {
-            this.startsWith = startsWith;
-            this.dataField = dataField;
-            this.includeNone = includeNone;
-            this.fallbackToTextField = fallbackToTextField;
         }
     }
 }

@@ -20,11 +20,6 @@ namespace Spine
             }
         }
 
-        public List<Animation> Animations
-        {
-            get { return animations; }
-        }
-
         /// <summary>
         /// The animation with this name, or null.
         /// </summary>

@@ -19,7 +19,6 @@ namespace UnityEngine
         public bool loop, mute;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = clip != null; }
-        public void Stop() { isPlaying = false; }
     }
 
     public class Renderer : Component
