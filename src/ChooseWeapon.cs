@@ -308,7 +308,7 @@ public class ChooseWeapon : MonoBehaviour
     
     public void SelectWeapon()
     {
-        Menu.choosingWeapon = true;
+        Menu.choosingWeapon = Type != TypeComponent.Car;
         SelectWeapon1();
         // Choosing a weapon hides the wheels and highlights the attack slots. Choosing a wheel
         // hides the weapons and highlights the wheel slots. Choosing a car does neither.

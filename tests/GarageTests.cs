@@ -151,6 +151,21 @@ public class GarageTests : GameTest, IDisposable
         Assert.Equal("0 / 10", Text("LblTotalEnergy"));
     }
 
+    [Fact]
+    public void AfterChoosingACarAFittedSlotOpensItsCancelButton()
+    {
+        GarageWith("Car=0", "Weapon11=9", "FrontWheel1=3");
+        Tap("Car1");
+        Do("touch Slot1Wheel1");
+        Assert.True(On("CancelWheel1"));
+        Assert.Equal(3, PlayerPrefs.GetInt("FrontWheel1"));
+        Tap("BtnNext");
+        Tap("BtnBack");
+        Do("touch Slot1Weapon1");
+        Assert.True(On("CancelWeapon1"));
+        Assert.Equal(new[] { "Weapon1_1_8", "FrontWheel1_2" }, Parts(0));
+    }
+
     [Theory]
     [InlineData("FireSaw", "Slot1Weapon2", null, "6 / 10", "Weapon21", 0)]          // 6 + 6 > 10: refused
     [InlineData("FireSaw", "Slot1Weapon1", "Weapon1_1_2", "6 / 10", "Weapon11", 3)] // swap: the slot's own 6 comes back
