@@ -48,18 +48,22 @@ public class OnlineTests : GameTest
     }
 
     [Fact]
-    public void QuickMatchJoinsTheOpenRoomWithSpace()
+    public void QuickMatchJoinsTheOpenRoomWithSpaceAndStartsWithTheTabHidden()
     {
         Do("remote-room Full 1");
         Do("remote-room Alpha");
         Online();
         Tap("BtnQuickMatch");
+        Run(0.1f);
 
         Assert.Equal("Alpha", PhotonServer.LocalRoomName);
         Assert.Equal(ClientState.Joined, PhotonNetwork.NetworkClientState);
         PlayerListEntry entry = Obj("GridPlayer").transform.GetChild(0).GetComponent<PlayerListEntry>();
         Assert.Equal(PhotonNetwork.LocalPlayer.NickName, entry.PlayerNameText.text);
         Assert.Equal(0, PhotonNetwork.LocalPlayer.CustomProperties["body"]);
+        Assert.True(MenuControl.isStart);
+        Assert.False(Obj("TabOnline").activeSelf);
+        Assert.Equal(new[] { "Car1", "AICar1" }, Get<ProCamera2D>("Main Camera").CameraTargets.Select(t => t.name));
     }
 
     [Fact]
@@ -100,12 +104,11 @@ public class OnlineTests : GameTest
     }
 
     // With no room it can join (none, or only a full one), the player creates "Room N" for 2.
-    // Find room still shows its (empty) list panel then.
     [Theory]
-    [InlineData("BtnQuickMatch", null, "PanelShowRoom")]
-    [InlineData("BtnQuickMatch", "remote-room Full 1", "PanelShowRoom")]
-    [InlineData("BtnFindRoom", null, "PanelListroom")]
-    public void NoRoomToJoinMakesThePlayerCreateOne(string button, string remote, string panel)
+    [InlineData("BtnQuickMatch", null)]
+    [InlineData("BtnQuickMatch", "remote-room Full 1")]
+    [InlineData("BtnFindRoom", null)]
+    public void NoRoomToJoinMakesThePlayerCreateOne(string button, string remote)
     {
         if (remote != null)
         {
@@ -113,8 +116,9 @@ public class OnlineTests : GameTest
         }
         Online();
         Tap(button);
+        Run(0.1f);
         AssertCreatedRoom();
-        Assert.True(Obj(panel).activeSelf);
+        Assert.True(Obj("PanelShowRoom").activeSelf);
         PhotonServer.RemoteJoinsLocalRoom("Second", null);
         Assert.Throws<InvalidOperationException>(() => PhotonServer.RemoteJoinsLocalRoom("Third", null));
     }
@@ -124,10 +128,13 @@ public class OnlineTests : GameTest
     {
         Online();
         Tap("BtnCreateRoom");
+        Run(0.1f);
         AssertCreatedRoom();
         Assert.True(Obj("PanelShowRoom").activeSelf);
 
+        // One frame: the answer arrives. (In the next, the opponent's Car.Start draws its parts again.)
         Assert.Equal("", Do("remote-join body=1 weapon1=0 frontwheel=1"));
+        Engine.Frame();
         Assert.False(Obj("TabOnline").activeSelf);
         Assert.True(Obj("PanelGameplay").activeSelf);
         Assert.True(Obj("UIIngame").activeSelf);
@@ -171,6 +178,7 @@ public class OnlineTests : GameTest
         Run(1f);
         Tap("BtnOnline");
         Tap("BtnCreateRoom");
+        Run(0.1f);
 
         var props = PhotonNetwork.LocalPlayer.CustomProperties;
         Assert.Equal(1, props["body"]);

@@ -1,6 +1,7 @@
 // Stand-in for PUN's PhotonNetwork and MonoBehaviourPunCallbacks, written from the calls in
 // src/; not Photon's code. There is no network: the server and its rooms live in this process
-// (PhotonServer), and callbacks are delivered at once.
+// (PhotonServer). The client's state changes at once; its callbacks are queued and delivered in
+// order in the next frame's update, as a server's answers would arrive.
 using System.Collections.Generic;
 using Photon.Realtime;
 using UnityEngine;
@@ -216,7 +217,21 @@ namespace Photon.Pun
             }
         }
 
+        /// <summary>
+        /// Delivers the queued callbacks in its Update; made at the first callback and kept across
+        /// scene loads.
+        /// </summary>
+        private class PhotonHandler : MonoBehaviour
+        {
+            private void Update()
+            {
+                Dispatch();
+            }
+        }
+
         internal static readonly List<ServerRoom> rooms = new List<ServerRoom>();
+        private static readonly List<(int frame, System.Action<MonoBehaviourPunCallbacks> callback)> queue = new List<(int, System.Action<MonoBehaviourPunCallbacks>)>();
+        private static PhotonHandler handler;
         internal static Player localPlayer = new Player("");
         internal static ServerRoom localRoom;
         internal static ClientState state = ClientState.PeerCreated;
@@ -303,6 +318,7 @@ namespace Photon.Pun
         public static void Reset()
         {
             rooms.Clear();
+            queue.Clear();
             localRoom = null;
             localPlayer = new Player("");
             state = ClientState.PeerCreated;
@@ -380,15 +396,35 @@ namespace Photon.Pun
         }
 
         /// <summary>
-        /// Calls every enabled MonoBehaviourPunCallbacks on an active GameObject, at once.
+        /// Queues a callback for the next frame.
         /// </summary>
         internal static void Deliver(System.Action<MonoBehaviourPunCallbacks> callback)
         {
-            foreach (MonoBehaviourPunCallbacks target in Object.FindObjectsOfType<MonoBehaviourPunCallbacks>())
+            if (handler == null)
             {
-                if (target != null && target.enabled)
+                GameObject go = new GameObject("PhotonMono");
+                Object.DontDestroyOnLoad(go);
+                handler = go.AddComponent<PhotonHandler>();
+            }
+            queue.Add((Time.frameCount, callback));
+        }
+
+        /// <summary>
+        /// Calls every enabled MonoBehaviourPunCallbacks on an active GameObject with each callback
+        /// queued before this frame, in order.
+        /// </summary>
+        private static void Dispatch()
+        {
+            while (queue.Count > 0 && queue[0].frame < Time.frameCount)
+            {
+                System.Action<MonoBehaviourPunCallbacks> callback = queue[0].callback;
+                queue.RemoveAt(0);
+                foreach (MonoBehaviourPunCallbacks target in Object.FindObjectsOfType<MonoBehaviourPunCallbacks>())
                 {
-                    callback(target);
+                    if (target != null && target.enabled)
+                    {
+                        callback(target);
+                    }
                 }
             }
         }

@@ -16,14 +16,16 @@ namespace UnityEngine
         public static float time { get { return (float)now; } }
         public static float deltaTime { get; private set; }
         public static float timeScale { get { return scale; } set { scale = value; } }
+        public static int frameCount { get; private set; }
 
         internal static void Advance(float frame)
         {
+            frameCount++;
             deltaTime = frame * scale;
             now += deltaTime;
         }
 
-        internal static void Reset() { now = 0; scale = 1f; deltaTime = 0; }
+        internal static void Reset() { now = 0; scale = 1f; deltaTime = 0; frameCount = 0; }
     }
 
     public enum KeyCode { None, Space, A, B, L, Q }
