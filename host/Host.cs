@@ -16,7 +16,7 @@ namespace GameHost
     {
         public const string Commands =
             "run <seconds> | tap <button> | touch <object> | key <Space|A|B|L|Q> | collide <a> <b> [seconds] | " +
-            "trigger <a> <b> [seconds] | remote-room <name> [max] | remote-join key=value ... | print";
+            "trigger <a> <b> [seconds] | remote-room <name> [max] | remote-join key=value ... | remote-props key=value ... | print";
 
         /// <summary>Starts the game: the saved-game file (null keeps it in memory), then the scene.</summary>
         public static void Start(string saveFile)
@@ -50,13 +50,22 @@ namespace GameHost
                     PhotonServer.RemoteCreatesRoom(w[1], (byte)(w.Length > 2 ? int.Parse(w[2]) : 2));
                     return "";
                 case "remote-join":
+                case "remote-props":
                     var props = new Hashtable();
                     foreach (string kv in w.Skip(1))
                     {
                         string[] p = kv.Split('=');
                         props[p[0]] = int.Parse(p[1]);
                     }
-                    PhotonServer.RemoteJoinsLocalRoom("Rival", props);
+                    if (w[0] == "remote-join")
+                    {
+                        PhotonServer.RemoteJoinsLocalRoom("Rival", props);
+                    }
+                    else
+                    {
+                        // The other player already in the local player's room sends its properties.
+                        PhotonNetwork.PlayerList.First(p => p != PhotonNetwork.LocalPlayer).SetCustomProperties(props);
+                    }
                     return "";
                 case "print": return Print();
                 default: return "unknown command; commands: " + Commands;

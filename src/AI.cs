@@ -36,9 +36,8 @@ public class AI : MonoBehaviour
         for (int i = 0; i < whelljoint.Length; i++)
         {
 
-            // With a null connectedBody, the joint anchors to a fixed point in the world instead
-            // of the car body.
-            whelljoint[i].connectedBody = null;
+            // A disabled joint no longer holds its wheel, so the wheel comes off the car.
+            whelljoint[i].enabled = false;
         }
     }
 
@@ -64,9 +63,11 @@ public class AI : MonoBehaviour
             motor.motorSpeed = speed1;
             motor.maxMotorTorque = 10000;
             whelljoint[i].motor = motor;
-            // The wait sits inside the loop, so wheels change one at a time: each wheel gets
-            // speed1 and then speed2 half a second later, before the next wheel starts.
-            yield return new WaitForSeconds(0.5f);
+        }
+        // Every wheel gets speed1 together, then speed2 together half a second later.
+        yield return new WaitForSeconds(0.5f);
+        for (int i = 0; i < whelljoint.Length; i++)
+        {
             motor.motorSpeed = speed2;
             motor.maxMotorTorque = 10000;
             whelljoint[i].motor = motor;

@@ -764,11 +764,11 @@ public class Car : MonoBehaviour
             GameControl.gamecontrol.indexGamePlay++;
             PlayerPrefs.SetInt("indexGamePlay", GameControl.gamecontrol.indexGamePlay);
 
-            // From level 98 the beaten opponent's stats are saved. SetupAI uses them as the base
-            // for endless levels.
+            // From level 98 the beaten opponent's body health and damage are saved. SetupAI uses
+            // them as the base for endless levels.
             if(GameControl.gamecontrol.indexGamePlay >= 98)
             {
-                PlayerPrefs.SetInt("lastHealthAI", (int)Health );
+                PlayerPrefs.SetInt("lastHealthAI", HealthXe);
                 PlayerPrefs.SetInt("lastDameAI", (int)Dame);
             }
 

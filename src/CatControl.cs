@@ -35,6 +35,6 @@ public class CatControl : MonoBehaviour
         anim.state.SetAnimation(0, "idle2", false);
         // Queues a return to the looping idle 1.5 seconds after idle2 starts.
         anim.state.AddAnimation(0, "idle", true, 1.5f);
-        StartCoroutine(Changeanim());
+        Coro = StartCoroutine(Changeanim());
     }
 }

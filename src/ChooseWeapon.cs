@@ -219,10 +219,8 @@ public class ChooseWeapon : MonoBehaviour
                 Menu.Car[ID].SetActive(true);
                 Menu.EnableComponentInfo(0, ID);
                 PlayerPrefs.SetInt("Car", ID);
-                // IgnoreCollision is still called on the car that was active before the switch,
-                // not on the newly shown one.
-                CurrentCar.IgnoreCollision();
                 CurrentCar = Menu.Car[ID].GetComponent<Car>();
+                CurrentCar.IgnoreCollision();
                 Menu.IDCurrentCar = ID;
                 foreach (UISprite a in Menu.STT)
                 {

@@ -47,10 +47,15 @@ public class CoinControl : MonoBehaviour
 	IEnumerator CountdownCoin(int from,int to, float time)
 	{
 		float timeStart = Time.time;
-		int value = 0;
+		int value = to;
 
 		for (int t=0; t < 100; t++) 
 		{
+			// A newer change has moved the balance on, and its own count shows it.
+			if (to != Coin)
+			{
+				yield break;
+			}
 			if((Time.time - timeStart) < time) {
 				yield return new WaitForSeconds(time/100);
 				value = (int)Mathf.Lerp(from, to,(Time.time - timeStart) / time);

@@ -15,6 +15,6 @@ public class ControlForce : MonoBehaviour
     private void Update()
     {
         // Runs every frame, so the force is applied continuously while this object is active.
-        Rig.AddForceAtPosition(direction, transform.position * Force * Time.deltaTime);
+        Rig.AddForceAtPosition(direction * Force * Time.deltaTime, transform.position);
     }
 }

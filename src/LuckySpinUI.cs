@@ -63,7 +63,7 @@ public class LuckySpinUI : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.L))
+        if (Input.GetKeyDown(KeyCode.L) && !spinning)
         {
             StartSpin();
         }

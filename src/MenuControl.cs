@@ -879,7 +879,7 @@ public class MenuControl : MonoBehaviourPunCallbacks
         PhotonNetwork.CreateRoom(roomname, options);
         SetActivePanel(PanelShowRoom.name);
     }
-    public override void OnJoinRoomFailed(short returnCode, string message)
+    public override void OnJoinRandomFailed(short returnCode, string message)
     {
         PhotonCreateRoom();
     }
@@ -967,7 +967,7 @@ public class MenuControl : MonoBehaviourPunCallbacks
     #endregion
     public override void OnPlayerPropertiesUpdate(Player target, Hashtable changedProps)
     {
-        if (PhotonNetwork.PlayerList.Length == 2)
+        if (PhotonNetwork.PlayerList.Length == 2 && target != PhotonNetwork.LocalPlayer)
         {
             StartgameOnline();
             TabOnline.SetActive(false);

@@ -144,9 +144,12 @@ public class Weapon : MonoBehaviour
             if (other.gameObject.tag == this.bullet)
             {
                 GameControl.gamecontrol.CreatPartical(GameControl.gamecontrol.exploreBullet, base.transform.position, 1f, null);
-                // Bullets trade health on contact: each subtracts its HealthBullet from the other
-                // and is destroyed once its own reaches zero or below.
-                other.gameObject.GetComponent<Weapon>().HealthBullet -= this.HealthBullet;
+                // Bullets trade health on contact: both lose the smaller HealthBullet, so the
+                // handler that runs second trades nothing more, and each is destroyed once its own
+                // reaches zero.
+                int hit = Mathf.Min(this.HealthBullet, other.gameObject.GetComponent<Weapon>().HealthBullet);
+                other.gameObject.GetComponent<Weapon>().HealthBullet -= hit;
+                this.HealthBullet -= hit;
                 if (this.HealthBullet <= 0)
                 {
                     UnityEngine.Object.Destroy(base.gameObject);

@@ -165,6 +165,7 @@ public class MatchTests : GameTest
         Enemy.Hit(500);
         Assert.Equal("0", Text("LblHealthEnemy"));
         Assert.False(Enemy.SpineXe.GetComponent<Renderer>().enabled);
+        Assert.All(Enemy.GetComponents<WheelJoint2D>(), j => Assert.False(j.enabled));
         MenuControl.isStart = true;
         Enemy.Hit(1f);
         Assert.Equal(0f, Enemy.CurrentHealth);
@@ -213,18 +214,22 @@ public class MatchTests : GameTest
         Assert.False(shot[0]);
     }
 
-    [Fact]
-    public void MeetingBulletsTradeHealth()
+    // A big bullet outlives a small one; two equal bullets both go.
+    [Theory]
+    [InlineData("Weapon1_1_7", true)]
+    [InlineData("Weapon1_1_6", false)]
+    public void MeetingBulletsTradeHealth(string cannon, bool survives)
     {
         Match("TabCanon", "Cannon", "Slot1Weapon1");
-        Weapon gun = Get<Weapon>("Weapon1_1_7");
-        Weapon big = UnityEngine.Object.Instantiate(gun.PrefabBullet).GetComponent<Weapon>();
+        Weapon gun = Get<Weapon>(cannon);
+        Weapon first = UnityEngine.Object.Instantiate(gun.PrefabBullet).GetComponent<Weapon>();
         Weapon small = UnityEngine.Object.Instantiate(Get<Weapon>("Weapon1_1_6").PrefabBullet).GetComponent<Weapon>();
-        big.Parent = small.Parent = Me;
-        Assert.Equal("", Do("collide " + big.name + " " + small.name));
+        first.Parent = small.Parent = Me;
+        first.name = "First";
+        Assert.Equal("", Do("collide First " + small.name));
         Run(1f / 60);
         Assert.False(small);
-        Assert.True(big);
+        Assert.Equal(survives, (bool)first);
     }
 
     [Theory]
@@ -296,7 +301,8 @@ public class MatchTests : GameTest
         Match();
         Game.indexGamePlay = 98;
         Crush(Enemy);
-        int health = (int)Enemy.Health;
+        int health = Enemy.HealthXe;
+        Assert.NotEqual(health, Enemy.Health);
         Run(4.6f);
         Assert.Equal(health, PlayerPrefs.GetInt("lastHealthAI"));
         Assert.Equal(Enemy.Dame, PlayerPrefs.GetInt("lastDameAI"));

@@ -249,7 +249,7 @@ public class MenuTests : GameTest, IDisposable
         Assert.Contains("16.7 ms (60 fps)", GUI.drawn);
         Assert.InRange(windmill.eulerAngles.z, 299.9f, 300.1f);
         Assert.InRange(Math.Abs(sign.eulerAngles.z - 180f), 179f, 180f);
-        Assert.InRange(Get<Rigidbody2D>("Balloon").velocity.y, 10.99f, 11.01f);
+        Assert.InRange(Get<Rigidbody2D>("Balloon").velocity.y, 660f / 3600 - 0.001f, 660f / 3600 + 0.001f);
 
         Assert.Equal(new[] { "idle", "idle2", "idle", "idle2" }, changes.Take(4).Select(c => c.name));
         Assert.InRange(changes[1].at, 3.99f, 5.01f);

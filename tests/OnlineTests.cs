@@ -47,6 +47,7 @@ public class OnlineTests : GameTest
         Assert.False(Obj("TabOnline").activeSelf);
     }
 
+    // The player's own properties start nothing; the room's other player's car is the opponent.
     [Fact]
     public void QuickMatchJoinsTheOpenRoomWithSpaceAndStartsWithTheTabHidden()
     {
@@ -61,9 +62,14 @@ public class OnlineTests : GameTest
         PlayerListEntry entry = Obj("GridPlayer").transform.GetChild(0).GetComponent<PlayerListEntry>();
         Assert.Equal(PhotonNetwork.LocalPlayer.NickName, entry.PlayerNameText.text);
         Assert.Equal(0, PhotonNetwork.LocalPlayer.CustomProperties["body"]);
+        Assert.False(MenuControl.isStart);
+        Assert.False(Obj("AICar1").activeSelf);
+
+        Assert.Equal("", Do("remote-props body=2"));
+        Run(0.1f);
         Assert.True(MenuControl.isStart);
         Assert.False(Obj("TabOnline").activeSelf);
-        Assert.Equal(new[] { "Car1", "AICar1" }, Get<ProCamera2D>("Main Camera").CameraTargets.Select(t => t.name));
+        Assert.Equal(new[] { "Car1", "AICar3" }, Get<ProCamera2D>("Main Camera").CameraTargets.Select(t => t.name));
     }
 
     [Fact]

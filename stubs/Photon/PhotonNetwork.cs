@@ -30,7 +30,7 @@ namespace Photon.Pun
         {
         }
 
-        public virtual void OnJoinRoomFailed(short returnCode, string message)
+        public virtual void OnJoinRandomFailed(short returnCode, string message)
         {
         }
 
@@ -117,7 +117,7 @@ namespace Photon.Pun
 
         /// <summary>
         /// Joins the oldest open, visible room with space; then OnJoinedRoom. With no such room:
-        /// OnJoinRoomFailed(32760, "No match found").
+        /// OnJoinRandomFailed(32760, "No match found").
         /// </summary>
         public static bool JoinRandomRoom()
         {
@@ -133,7 +133,7 @@ namespace Photon.Pun
                     return true;
                 }
             }
-            PhotonServer.Deliver(cb => cb.OnJoinRoomFailed(32760, "No match found"));
+            PhotonServer.Deliver(cb => cb.OnJoinRandomFailed(32760, "No match found"));
             return true;
         }
 
