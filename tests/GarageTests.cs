@@ -1,4 +1,4 @@
-// Garage jobs 4-7 (issue 4): choose a car, tabs and parts, fit and unfit, upgrade with coins.
+// The garage jobs: choose a car, tabs and parts, fit and unfit, upgrade with coins.
 using System;
 using System.IO;
 using System.Linq;

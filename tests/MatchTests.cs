@@ -1,4 +1,4 @@
-// Jobs 8-12 (issue 5): start a match, fight, win, lose and revive, pause; and the rules they rest on.
+// The match jobs: start a match, fight, win, lose and revive, pause; and the rules they rest on.
 using System;
 using System.Linq;
 using Com.LuisPedroFonseca.ProCamera2D;

@@ -1,4 +1,4 @@
-// Issue 6, the menu jobs: idle menu and garage, settings, lucky spin, coin houses, the extras.
+// The menu jobs: idle menu and garage, settings, lucky spin, coin houses, the extras.
 using System;
 using System.Collections.Generic;
 using System.IO;
