@@ -42,16 +42,16 @@ public class ChooseSlotComponent : MonoBehaviour
         // lists, so both must refer to the same car.
         this.CurrentCar = this.menu.Car[PlayerPrefs.GetInt("Car")].transform.GetComponent<Car>();
         this.idCar = this.CurrentCar.IDCar;
-        WheelJoint2D[] components = this.menu.Car[PlayerPrefs.GetInt("Car")].transform.GetComponents<WheelJoint2D>();
-        foreach (GameObject gameObject in MenuControl.Menu.Car[MenuControl.Menu.IDCurrentCar].GetComponent<Car>().SlotWhell)
+        WheelJoint2D[] joints = this.menu.Car[PlayerPrefs.GetInt("Car")].transform.GetComponents<WheelJoint2D>();
+        foreach (GameObject slot in MenuControl.Menu.Car[MenuControl.Menu.IDCurrentCar].GetComponent<Car>().SlotWhell)
         {
-            gameObject.GetComponent<ChooseSlotComponent>().HideEfx();
-            gameObject.GetComponent<ChooseSlotComponent>().ControlCollider();
+            slot.GetComponent<ChooseSlotComponent>().HideEfx();
+            slot.GetComponent<ChooseSlotComponent>().ControlCollider();
         }
-        foreach (GameObject gameObject2 in MenuControl.Menu.Car[MenuControl.Menu.IDCurrentCar].GetComponent<Car>().SlotAtk)
+        foreach (GameObject slot in MenuControl.Menu.Car[MenuControl.Menu.IDCurrentCar].GetComponent<Car>().SlotAtk)
         {
-            gameObject2.GetComponent<ChooseSlotComponent>().HideEfx();
-            gameObject2.GetComponent<ChooseSlotComponent>().ControlCollider();
+            slot.GetComponent<ChooseSlotComponent>().HideEfx();
+            slot.GetComponent<ChooseSlotComponent>().ControlCollider();
         }
         switch (this.type)
         {
@@ -61,9 +61,9 @@ public class ChooseSlotComponent : MonoBehaviour
                 if (!this.Full || MenuControl.Menu.choosingWeapon)
                 {
                     Sound.sound.ChangeSound(Sound.sound.Lapdo);
-                    foreach (GameObject gameObject3 in this.CurrentCar.FrontWheel)
+                    foreach (GameObject wheel in this.CurrentCar.FrontWheel)
                     {
-                        gameObject3.SetActive(false);
+                        wheel.SetActive(false);
                     }
                     this.CurrentCar.FrontWheel[this.ID].SetActive(true);
                     this.CurrentCar.FrontWheel[this.ID].GetComponent<WheelControl>().Health = this.menu.Health;
@@ -74,11 +74,11 @@ public class ChooseSlotComponent : MonoBehaviour
                     base.StartCoroutine(this.ActiveWheel(0.01f, true));
                     this.CurrentCar.HideColComponent();
                     this.Full = true;
-                    for (int j = 0; j < components.Length; j++)
+                    for (int j = 0; j < joints.Length; j++)
                     {
                         // Joint 0 of the car is treated as the front wheel and joint 1 as the back
                         // wheel. The loop repeats the same assignment.
-                        components[0].connectedBody = this.CurrentCar.FrontWheel[this.ID].GetComponent<Rigidbody2D>();
+                        joints[0].connectedBody = this.CurrentCar.FrontWheel[this.ID].GetComponent<Rigidbody2D>();
                     }
                     // Saved as ID+1 so a stored 0 can mean no part chosen.
                     PlayerPrefs.SetInt("FrontWheel" + this.idCar.ToString(), this.ID + 1);
@@ -87,16 +87,16 @@ public class ChooseSlotComponent : MonoBehaviour
                 }
                 else
                 {
-                    this.HideCancelComponent();
+                    this.ShowCancelComponent();
                 }
                 break;
             case ChooseSlotComponent.Type.BackWheel:
                 if (!this.Full || MenuControl.Menu.choosingWeapon)
                 {
                     Sound.sound.ChangeSound(Sound.sound.Lapdo);
-                    foreach (GameObject gameObject4 in this.CurrentCar.BackWheel)
+                    foreach (GameObject wheel in this.CurrentCar.BackWheel)
                     {
-                        gameObject4.SetActive(false);
+                        wheel.SetActive(false);
                     }
                     this.CurrentCar.BackWheel[this.ID].SetActive(true);
                     this.CurrentCar.BackWheel[this.ID].GetComponent<WheelControl>().Health = this.menu.Health;
@@ -105,9 +105,9 @@ public class ChooseSlotComponent : MonoBehaviour
                     base.StartCoroutine(this.ActiveWheel(0.01f, true));
                     this.CurrentCar.HideColComponent();
                     this.Full = true;
-                    for (int k = 0; k < components.Length; k++)
+                    for (int k = 0; k < joints.Length; k++)
                     {
-                        components[1].connectedBody = this.CurrentCar.BackWheel[this.ID].GetComponent<Rigidbody2D>();
+                        joints[1].connectedBody = this.CurrentCar.BackWheel[this.ID].GetComponent<Rigidbody2D>();
                     }
                     PlayerPrefs.SetInt("BackWheel" + this.idCar.ToString(), this.ID + 1);
                     this.ControlCollider();
@@ -115,7 +115,7 @@ public class ChooseSlotComponent : MonoBehaviour
                 }
                 else
                 {
-                    this.HideCancelComponent();
+                    this.ShowCancelComponent();
                 }
                 break;
             case ChooseSlotComponent.Type.Weapon1:
@@ -135,9 +135,9 @@ public class ChooseSlotComponent : MonoBehaviour
                         Sound.sound.ChangeSound(Sound.sound.Lapdo);
                         this.CurrentCar.HideColComponent();
                         this.Full = true;
-                        foreach (GameObject gameObject5 in this.CurrentCar.Weapon1)
+                        foreach (GameObject weapon in this.CurrentCar.Weapon1)
                         {
-                            gameObject5.SetActive(false);
+                            weapon.SetActive(false);
                         }
                         this.CurrentCar.Weapon1[this.ID].SetActive(true);
                         this.CurrentCar.Weapon1[this.ID].GetComponent<Weapon>().Dame = this.menu.Dame;
@@ -155,7 +155,7 @@ public class ChooseSlotComponent : MonoBehaviour
                 }
                 else if (this.Full)
                 {
-                    this.HideCancelComponent();
+                    this.ShowCancelComponent();
                 }
                 break;
             case ChooseSlotComponent.Type.Weapon2:
@@ -171,9 +171,9 @@ public class ChooseSlotComponent : MonoBehaviour
                         Sound.sound.ChangeSound(Sound.sound.Lapdo);
                         this.CurrentCar.HideColComponent();
                         this.Full = true;
-                        foreach (GameObject gameObject6 in this.CurrentCar.Weapon2)
+                        foreach (GameObject weapon in this.CurrentCar.Weapon2)
                         {
-                            gameObject6.SetActive(false);
+                            weapon.SetActive(false);
                         }
                         this.CurrentCar.Weapon2[this.ID].SetActive(true);
                         this.CurrentCar.Weapon2[this.ID].GetComponent<Weapon>().Dame = this.menu.Dame;
@@ -191,7 +191,7 @@ public class ChooseSlotComponent : MonoBehaviour
                 }
                 else
                 {
-                    this.HideCancelComponent();
+                    this.ShowCancelComponent();
                 }
                 break;
         }
@@ -221,26 +221,26 @@ public class ChooseSlotComponent : MonoBehaviour
     /// Leaves only this slot's cancel button showing and disables its collider, so a second tap
     /// does not re-enter Choose.
     /// </summary>
-    private void HideCancelComponent()
+    private void ShowCancelComponent()
     {
-        foreach (GameObject gameObject in this.CurrentCar.SlotAtk)
+        foreach (GameObject slot in this.CurrentCar.SlotAtk)
         {
-            gameObject.GetComponent<ChooseSlotComponent>().CancelComponent.SetActive(false);
+            slot.GetComponent<ChooseSlotComponent>().CancelComponent.SetActive(false);
         }
-        foreach (GameObject gameObject2 in this.CurrentCar.SlotWhell)
+        foreach (GameObject slot in this.CurrentCar.SlotWhell)
         {
-            gameObject2.GetComponent<ChooseSlotComponent>().CancelComponent.SetActive(false);
+            slot.GetComponent<ChooseSlotComponent>().CancelComponent.SetActive(false);
         }
         base.GetComponent<Collider>().enabled = false;
         this.CancelComponent.SetActive(true);
     }
-    private IEnumerator ActiveWheel(float time, bool check)
+    private IEnumerator ActiveWheel(float time, bool enable)
     {
         yield return new WaitForSeconds(time);
-        WheelJoint2D[] AllWhell = MenuControl.Menu.Car[PlayerPrefs.GetInt("Car")].transform.GetComponents<WheelJoint2D>();
-        for (int i = 0; i < AllWhell.Length; i++)
+        WheelJoint2D[] joints = MenuControl.Menu.Car[PlayerPrefs.GetInt("Car")].transform.GetComponents<WheelJoint2D>();
+        for (int i = 0; i < joints.Length; i++)
         {
-            AllWhell[i].enabled = check;
+            joints[i].enabled = enable;
         }
         yield break;
     }
