@@ -28,18 +28,17 @@ public class Weapon : MonoBehaviour
         this.IgnoreCollision();
         // Delay between cannon shots by IDType: 1 gives 0.3 s, 2 gives 1 s, 3 gives 1.5 s; any
         // other value keeps the inspector timecoro.
-        int iDType = this.IDType;
-        if (iDType == 1)
+        if (this.IDType == 1)
         {
             this.timecoro = 0.3f;
             return;
         }
-        if (iDType == 2)
+        if (this.IDType == 2)
         {
             this.timecoro = 1f;
             return;
         }
-        if (iDType != 3)
+        if (this.IDType != 3)
         {
             return;
         }
@@ -239,12 +238,11 @@ public class Weapon : MonoBehaviour
                 // IDType picks the effect: 0 shows the saw's own effect, 1 shows the target's
                 // EFXgiatdien, and 2 plays "burn_idle" on the target once until exit clears
                 // burning.
-                int iDType = this.IDType;
-                if (iDType != 0)
+                if (this.IDType != 0)
                 {
-                    if (iDType != 1)
+                    if (this.IDType != 1)
                     {
-                        if (iDType == 2)
+                        if (this.IDType == 2)
                         {
                             if (MenuControl.isStart && !this.burning)
                             {
@@ -268,18 +266,17 @@ public class Weapon : MonoBehaviour
                 // A wheel hit is routed to the Car on the wheel's AI object, so the whole car
                 // takes damage.
                 other.transform.GetComponent<WheelControl>().AI.GetComponent<Car>().Hit(this.Dame * Time.deltaTime);
-                int iDType2 = this.IDType;
-                if (iDType2 == 0)
+                if (this.IDType == 0)
                 {
                     this.EfxCuaMay.SetActive(true);
                     return;
                 }
-                if (iDType2 == 1)
+                if (this.IDType == 1)
                 {
                     other.transform.GetComponent<WheelControl>().AI.GetComponent<Car>().EFXgiatdien.SetActive(true);
                     return;
                 }
-                if (iDType2 != 2)
+                if (this.IDType != 2)
                 {
                     return;
                 }
@@ -297,18 +294,17 @@ public class Weapon : MonoBehaviour
         // Only leaving a Car resets the effects; leaving a Wheel does not reset them.
         if (this.WeaponType == Weapon.Type.Chainsaw && other.gameObject.tag == this.Car)
         {
-            int iDType = this.IDType;
-            if (iDType == 0)
+            if (this.IDType == 0)
             {
                 this.EfxCuaMay.SetActive(false);
                 return;
             }
-            if (iDType == 1)
+            if (this.IDType == 1)
             {
                 other.transform.GetComponent<Car>().EFXgiatdien.SetActive(false);
                 return;
             }
-            if (iDType != 2)
+            if (this.IDType != 2)
             {
                 return;
             }
@@ -331,12 +327,11 @@ public class Weapon : MonoBehaviour
         yield return new WaitForSeconds(this.timecoro);
         if (MenuControl.isStart)
         {
-            int iDType = this.IDType;
-            if (iDType != 1)
+            if (this.IDType != 1)
             {
-                if (iDType != 2)
+                if (this.IDType != 2)
                 {
-                    if (iDType == 3)
+                    if (this.IDType == 3)
                     {
                         yield return new WaitForSeconds(0.3f);
                         this.anim.state.SetAnimation(0, "shot", false);
@@ -363,8 +358,7 @@ public class Weapon : MonoBehaviour
     {
         if (e.Data.name == "shoot")
         {
-            int iDType = this.IDType;
-            if (iDType == 1)
+            if (this.IDType == 1)
             {
                 // Damage split by IDType: 1 fires Dame/10 per shot, 2 fires full Dame, and 3 fires
                 // three bullets of Dame/3 each from muzzles 0 to 2, so Vitriban and Vitriban2 need
@@ -372,12 +366,12 @@ public class Weapon : MonoBehaviour
                 this.Sinhdan(0, this.Dame / 10f);
                 return;
             }
-            if (iDType == 2)
+            if (this.IDType == 2)
             {
                 this.Sinhdan(0, this.Dame);
                 return;
             }
-            if (iDType != 3)
+            if (this.IDType != 3)
             {
                 return;
             }
@@ -392,56 +386,56 @@ public class Weapon : MonoBehaviour
     {
         this.Audio.clip = this.AudioWeapon;
         this.Audio.Play();
-        GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.PrefabBullet, this.Vitriban[i].position, Quaternion.identity);
-        if (gameObject.GetComponent<Weapon>().HealthBullet > 1)
+        GameObject newBullet = UnityEngine.Object.Instantiate<GameObject>(this.PrefabBullet, this.Vitriban[i].position, Quaternion.identity);
+        if (newBullet.GetComponent<Weapon>().HealthBullet > 1)
         {
             // The direction runs from Vitriban2 to Vitriban with a small vertical jitter. Bullets
             // with HealthBullet above 1 are pushed with force 200, others only 0.2.
-            gameObject.GetComponent<Rigidbody2D>().AddForce(new Vector3(this.Vitriban[i].position.x - this.Vitriban2[i].position.x, this.Vitriban[i].position.y - this.Vitriban2[i].position.y + UnityEngine.Random.Range(-0.045f, 0.02f), 0f).normalized * 200f);
+            newBullet.GetComponent<Rigidbody2D>().AddForce(new Vector3(this.Vitriban[i].position.x - this.Vitriban2[i].position.x, this.Vitriban[i].position.y - this.Vitriban2[i].position.y + UnityEngine.Random.Range(-0.045f, 0.02f), 0f).normalized * 200f);
         }
         else
         {
-            gameObject.GetComponent<Rigidbody2D>().AddForce(new Vector3(this.Vitriban[i].position.x - this.Vitriban2[i].position.x, this.Vitriban[i].position.y - this.Vitriban2[i].position.y + UnityEngine.Random.Range(-0.045f, 0.02f), 0f).normalized * 0.2f);
+            newBullet.GetComponent<Rigidbody2D>().AddForce(new Vector3(this.Vitriban[i].position.x - this.Vitriban2[i].position.x, this.Vitriban[i].position.y - this.Vitriban2[i].position.y + UnityEngine.Random.Range(-0.045f, 0.02f), 0f).normalized * 0.2f);
         }
-        gameObject.GetComponent<Weapon>().Dame = dame;
+        newBullet.GetComponent<Weapon>().Dame = dame;
         // Parent must be set before IgnoreCollision so the bullet skips its own car's colliders.
-        gameObject.GetComponent<Weapon>().Parent = this.Parent;
-        gameObject.GetComponent<Weapon>().IgnoreCollision();
-        gameObject.transform.eulerAngles = this.Parent.transform.eulerAngles;
+        newBullet.GetComponent<Weapon>().Parent = this.Parent;
+        newBullet.GetComponent<Weapon>().IgnoreCollision();
+        newBullet.transform.eulerAngles = this.Parent.transform.eulerAngles;
         // The bullet's IDType becomes its muzzle index; index 0 gets scale 0.5, the others 0.4.
-        gameObject.GetComponent<Weapon>().IDType = i;
+        newBullet.GetComponent<Weapon>().IDType = i;
         // A bullet lives at most 1.5 s even if it hits nothing.
-        UnityEngine.Object.Destroy(gameObject.gameObject, 1.5f);
+        UnityEngine.Object.Destroy(newBullet, 1.5f);
         if (this.Parent.GetComponent<Car>().Player)
         {
             // The layer separates player bullets (10) from enemy bullets (13); negative x scale
             // mirrors the sprite for enemy cars.
-            gameObject.transform.gameObject.layer = 10;
+            newBullet.layer = 10;
         }
         else
         {
-            gameObject.transform.gameObject.layer = 13;
+            newBullet.layer = 13;
         }
         if (!this.Parent.GetComponent<Car>().Player)
         {
-            if (gameObject.GetComponent<Weapon>().IDType == 0)
+            if (newBullet.GetComponent<Weapon>().IDType == 0)
             {
-                gameObject.transform.localScale = new Vector3(-0.5f, 0.5f, 1f);
+                newBullet.transform.localScale = new Vector3(-0.5f, 0.5f, 1f);
                 int num = UnityEngine.Random.Range(150, 255);
                 return;
             }
-            gameObject.transform.localScale = new Vector3(-0.4f, 0.4f, 1f);
+            newBullet.transform.localScale = new Vector3(-0.4f, 0.4f, 1f);
             return;
         }
         else
         {
-            if (gameObject.GetComponent<Weapon>().IDType == 0)
+            if (newBullet.GetComponent<Weapon>().IDType == 0)
             {
-                gameObject.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
+                newBullet.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
                 int num2 = UnityEngine.Random.Range(150, 255);
                 return;
             }
-            gameObject.transform.localScale = new Vector3(0.4f, 0.4f, 1f);
+            newBullet.transform.localScale = new Vector3(0.4f, 0.4f, 1f);
             return;
         }
     }
