@@ -47,26 +47,26 @@ public class WheelControl : MonoBehaviour
             {
                 return;
             }
-            // check is never reset here, so the dust effect spawns only once per wheel lifetime,
+            // efxShown is never reset here, so the dust effect spawns only once per wheel lifetime,
             // offset 0.8 behind and below the contact and mirrored for the player.
-            if (!this.check)
+            if (!this.efxShown)
             {
-                this.check = true;
-                if (base.transform.GetComponent<WheelControl>().AI.GetComponent<Car>().Player)
+                this.efxShown = true;
+                if (this.AI.GetComponent<Car>().Player)
                 {
                     this.vitrisinh = new Vector3(contactPoint2D.point.x + 0.8f, contactPoint2D.point.y - 0.8f);
-                    GameObject gameObject = GameObject.Instantiate<GameObject>
+                    GameObject playerEfx = GameObject.Instantiate<GameObject>
                         (this.EFXBanhxe, 
                         this.vitrisinh, 
                         Quaternion.identity);
-                    gameObject.transform.localScale = new Vector3(-1f, 1f, 1f);
-                    UnityEngine.Object.Destroy(gameObject.gameObject, 0.5f);
+                    playerEfx.transform.localScale = new Vector3(-1f, 1f, 1f);
+                    UnityEngine.Object.Destroy(playerEfx, 0.5f);
                     return;
                 }
                 this.vitrisinh = new Vector3(contactPoint2D.point.x - 0.8f, contactPoint2D.point.y - 0.8f);
-                GameObject gameObject2 = GameObject.Instantiate<GameObject>(this.EFXBanhxe, this.vitrisinh, Quaternion.identity);
-                gameObject2.transform.localScale = new Vector3(1f, 1f, 1f);
-                UnityEngine.Object.Destroy(gameObject2.gameObject, 0.5f);
+                GameObject efx = GameObject.Instantiate<GameObject>(this.EFXBanhxe, this.vitrisinh, Quaternion.identity);
+                efx.transform.localScale = new Vector3(1f, 1f, 1f);
+                UnityEngine.Object.Destroy(efx, 0.5f);
             }
         }
     }
@@ -79,7 +79,7 @@ public class WheelControl : MonoBehaviour
     public WheelControl.TypeComponent type;
     public int IDComponent;
     public GameObject EFXBanhxe;
-    private bool check;
+    private bool efxShown;
     private Vector3 vitrisinh;
     private Vector3 dir;
     private float timeRate = 0.1f;
