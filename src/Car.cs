@@ -112,15 +112,15 @@ public class Car : MonoBehaviour
 
         // The integer Range is max-exclusive, so this gives 0 to 9. Values 0 to 8 pick a weapon,
         // and 9 (a one-in-ten chance) leaves the slot empty.
-        int A = UnityEngine.Random.Range(0,10);
+        int idWeapon1 = UnityEngine.Random.Range(0,10);
         foreach(GameObject weapon1 in Weapon1)
         {
             weapon1.SetActive(false);
         }
-        if(A<=8)
+        if(idWeapon1<=8)
         {
-            Weapon1[A].SetActive(true);
-            CurrentWeapon1 = Weapon1[A];
+            Weapon1[idWeapon1].SetActive(true);
+            CurrentWeapon1 = Weapon1[idWeapon1];
             if (GameControl.gamecontrol.indexGamePlay < 50)
             {
                 CurrentWeapon1.GetComponent<Weapon>().Dame = Dame;
@@ -141,13 +141,13 @@ public class Car : MonoBehaviour
             }
             Dame1 = (int)CurrentWeapon1.GetComponent<Weapon>().Dame;
 
-            PlayerPrefs.SetInt("IDWeapon1AI", A);
+            PlayerPrefs.SetInt("IDWeapon1AI", idWeapon1);
             PlayerPrefs.SetInt("DameWeapon1AI", (int)CurrentWeapon1.GetComponent<Weapon>().Dame);
 
             // The second weapon is fitted here with a one-in-twenty chance, and only if the first
             // slot is filled. 10 is the "empty slot" value that RandomAI checks with "<= 8".
-            int B = UnityEngine.Random.Range(0,20);
-            if(B == 5)
+            int roll = UnityEngine.Random.Range(0,20);
+            if(roll == 5)
             {
                 Weapon2[5].SetActive(true);
                 CurrentWeapon2 = Weapon2[5];
@@ -170,15 +170,15 @@ public class Car : MonoBehaviour
         // Past level 50 the second slot is rolled again and overrides the choice made above.
         if (GameControl.gamecontrol.indexGamePlay > 50)
         {
-            int C = UnityEngine.Random.Range(0, 10);
+            int idWeapon2 = UnityEngine.Random.Range(0, 10);
             foreach (GameObject weapon2 in Weapon2)
             {
-                if (C <= 8)
+                if (idWeapon2 <= 8)
                 {
                     weapon2.SetActive(false);
 
-                    Weapon2[C].SetActive(true);
-                    CurrentWeapon2 = Weapon2[C];
+                    Weapon2[idWeapon2].SetActive(true);
+                    CurrentWeapon2 = Weapon2[idWeapon2];
 
                     if (CurrentWeapon1 != null)
                     {
@@ -191,17 +191,17 @@ public class Car : MonoBehaviour
                         CurrentWeapon2.GetComponent<Weapon>().Dame = Dame;
                     }
 
-                    if (Weapon2[C].GetComponent<Weapon>().WeaponType == Weapon.Type.Canon)
+                    if (Weapon2[idWeapon2].GetComponent<Weapon>().WeaponType == Weapon.Type.Canon)
                     {
-                        Weapon2[C].GetComponent<Weapon>().Shoot();
+                        Weapon2[idWeapon2].GetComponent<Weapon>().Shoot();
                     }
-                    else if (Weapon2[C].GetComponent<Weapon>().WeaponType == Weapon.Type.Forlift)
+                    else if (Weapon2[idWeapon2].GetComponent<Weapon>().WeaponType == Weapon.Type.Forlift)
                     {
                         CurrentWeapon2.GetComponent<Weapon>().Dame = 0;
                         Dame2 = 0 ;
                     }
 
-                    PlayerPrefs.SetInt("IDWeapon2AI", C);
+                    PlayerPrefs.SetInt("IDWeapon2AI", idWeapon2);
                     PlayerPrefs.SetInt("DameWeapon2AI", (int)CurrentWeapon2.GetComponent<Weapon>().Dame);
                 }
                 else
@@ -217,24 +217,24 @@ public class Car : MonoBehaviour
 
         // Range(0,4) gives 0 to 3. The value 3 leaves the front wheel empty, so the car has a
         // one-in-four chance of no front wheel.
-        int R = UnityEngine.Random.Range(0,4);
-        foreach(GameObject wheelA in FrontWheel)
+        int idFrontWheel = UnityEngine.Random.Range(0,4);
+        foreach(GameObject wheel in FrontWheel)
         {
-            wheelA.SetActive(false);
-            if(R<=2)
+            wheel.SetActive(false);
+            if(idFrontWheel<=2)
             {
-                FrontWheel[R].SetActive(true);
+                FrontWheel[idFrontWheel].SetActive(true);
                 SlotWhell[0].GetComponent<ChooseSlotComponent>().Full=true;
-                WheelJoint2D[] J = GetComponents<WheelJoint2D>();
-                RigFrontWheel = FrontWheel[R].GetComponent<Rigidbody2D>();
-                for(int i = 0 ; i < J.Length ; i++)
+                WheelJoint2D[] joints = GetComponents<WheelJoint2D>();
+                RigFrontWheel = FrontWheel[idFrontWheel].GetComponent<Rigidbody2D>();
+                for(int i = 0 ; i < joints.Length ; i++)
                 {
                     // Joint 0 always holds the front wheel and joint 1 the back wheel. The same
                     // pairing is used in RandomAI and SetupCar.
-                    J[0].connectedBody = RigFrontWheel;
+                    joints[0].connectedBody = RigFrontWheel;
                 }
 
-                PlayerPrefs.SetInt("IDFrontWheelAI", R);
+                PlayerPrefs.SetInt("IDFrontWheelAI", idFrontWheel);
                 PlayerPrefs.SetInt("HealthFrontWheelAI", RigFrontWheel.GetComponent<WheelControl>().Health);
             }else
             {
@@ -242,22 +242,22 @@ public class Car : MonoBehaviour
             }
         }
 
-        int N = UnityEngine.Random.Range(0, 4);
-        foreach (GameObject wheelA in BackWheel)
+        int idBackWheel = UnityEngine.Random.Range(0, 4);
+        foreach (GameObject wheel in BackWheel)
         {
-            wheelA.SetActive(false);
-            if (N <= 2)
+            wheel.SetActive(false);
+            if (idBackWheel <= 2)
             {
-                BackWheel[N].SetActive(true);
+                BackWheel[idBackWheel].SetActive(true);
                 SlotWhell[1].GetComponent<ChooseSlotComponent>().Full = true;
-                WheelJoint2D[] J = GetComponents<WheelJoint2D>();
-                RigBackWheel = BackWheel[N].GetComponent<Rigidbody2D>();
-                for (int i = 0; i < J.Length; i++)
+                WheelJoint2D[] joints = GetComponents<WheelJoint2D>();
+                RigBackWheel = BackWheel[idBackWheel].GetComponent<Rigidbody2D>();
+                for (int i = 0; i < joints.Length; i++)
                 {
-                    J[1].connectedBody = RigBackWheel;
+                    joints[1].connectedBody = RigBackWheel;
                 }
 
-                PlayerPrefs.SetInt("IDBackWheelAI", N);
+                PlayerPrefs.SetInt("IDBackWheelAI", idBackWheel);
                 PlayerPrefs.SetInt("HealthBackWheelAI", RigBackWheel.GetComponent<WheelControl>().Health);
             }else
             {
@@ -284,9 +284,9 @@ public class Car : MonoBehaviour
                 // arrays.
                 if (PlayerPrefs.GetInt("IDWeapon1AI") <= 8)
                 {
-                    int A = PlayerPrefs.GetInt("IDWeapon1AI");
-                    Weapon1[A].SetActive(true);
-                    CurrentWeapon1 = Weapon1[A];
+                    int id = PlayerPrefs.GetInt("IDWeapon1AI");
+                    Weapon1[id].SetActive(true);
+                    CurrentWeapon1 = Weapon1[id];
                     CurrentWeapon1.GetComponent<Weapon>().Dame = PlayerPrefs.GetInt("DameWeapon1AI");
 
                     if (CurrentWeapon1.GetComponent<Weapon>().WeaponType == Weapon.Type.Canon)
@@ -297,9 +297,9 @@ public class Car : MonoBehaviour
 
                 if (PlayerPrefs.GetInt("IDWeapon2AI") <= 8)
                 {
-                    int A = PlayerPrefs.GetInt("IDWeapon2AI");
-                    Weapon2[A].SetActive(true);
-                    CurrentWeapon2 = Weapon2[A];
+                    int id = PlayerPrefs.GetInt("IDWeapon2AI");
+                    Weapon2[id].SetActive(true);
+                    CurrentWeapon2 = Weapon2[id];
                     CurrentWeapon2.GetComponent<Weapon>().Dame = PlayerPrefs.GetInt("DameWeapon2AI");
 
                     if (CurrentWeapon2.GetComponent<Weapon>().WeaponType == Weapon.Type.Canon)
@@ -310,14 +310,14 @@ public class Car : MonoBehaviour
 
                 if (PlayerPrefs.GetInt("IDFrontWheelAI") <= 2)
                 {
-                    int A = PlayerPrefs.GetInt("IDFrontWheelAI");
-                    FrontWheel[A].SetActive(true);
-                    RigFrontWheel = FrontWheel[A].GetComponent<Rigidbody2D>();
+                    int id = PlayerPrefs.GetInt("IDFrontWheelAI");
+                    FrontWheel[id].SetActive(true);
+                    RigFrontWheel = FrontWheel[id].GetComponent<Rigidbody2D>();
 
-                    WheelJoint2D[] J = GetComponents<WheelJoint2D>();
-                    for (int i = 0; i < J.Length; i++)
+                    WheelJoint2D[] joints = GetComponents<WheelJoint2D>();
+                    for (int i = 0; i < joints.Length; i++)
                     {
-                        J[0].connectedBody = RigFrontWheel;
+                        joints[0].connectedBody = RigFrontWheel;
                     }
 
                     // Wheel health comes from "HealthFrontWheelAI" and "HealthBackWheelAI",
@@ -327,13 +327,13 @@ public class Car : MonoBehaviour
 
                 if (PlayerPrefs.GetInt("IDBackWheelAI") <= 2)
                 {
-                    int A = PlayerPrefs.GetInt("IDBackWheelAI");
-                    BackWheel[A].SetActive(true);
-                    RigBackWheel = BackWheel[A].GetComponent<Rigidbody2D>();
-                    WheelJoint2D[] J = GetComponents<WheelJoint2D>();
-                    for (int i = 0; i < J.Length; i++)
+                    int id = PlayerPrefs.GetInt("IDBackWheelAI");
+                    BackWheel[id].SetActive(true);
+                    RigBackWheel = BackWheel[id].GetComponent<Rigidbody2D>();
+                    WheelJoint2D[] joints = GetComponents<WheelJoint2D>();
+                    for (int i = 0; i < joints.Length; i++)
                     {
-                        J[1].connectedBody = RigBackWheel;
+                        joints[1].connectedBody = RigBackWheel;
                     }
 
                     RigBackWheel.GetComponent<WheelControl>().Health = PlayerPrefs.GetInt("HealthBackWheelAI");
@@ -389,16 +389,16 @@ public class Car : MonoBehaviour
         {
             // Only the currently selected car in the menu list matches. Every other list entry is
             // skipped.
-            if(car.gameObject.name == MenuControl.Menu.Car[PlayerPrefs.GetInt("Car")].gameObject.name)
+            if(car.name == MenuControl.Menu.Car[PlayerPrefs.GetInt("Car")].name)
             {
                 // Body health is read under the "HealthWeapon" key prefix, just like the weapon
                 // and wheel parts.
                 HealthXe = PlayerPrefs.GetInt("HealthWeapon" + type + IDComponent);
 
                 MenuControl.Menu.Car[PlayerPrefs.GetInt("Car")].GetComponent<Car>().Cat.ChangeAnim();
-                foreach (GameObject A in Weapon1)
+                foreach (GameObject weapon in Weapon1)
                 {
-                    A.SetActive(false);
+                    weapon.SetActive(false);
                 }
                 if (PlayerPrefs.GetInt("Weapon1" + IDCar) != 10 &&   PlayerPrefs.GetInt("Weapon1" + IDCar) != 0)
                 {
@@ -422,9 +422,9 @@ public class Car : MonoBehaviour
                     HealthWeapon1 = 0;
                     CurrentWeapon1 = null;
                 }
-                foreach (GameObject S in Weapon2)
+                foreach (GameObject weapon in Weapon2)
                 {
-                    S.SetActive(false);
+                    weapon.SetActive(false);
                 }
                 if (PlayerPrefs.GetInt("Weapon2" + IDCar) != 10 && PlayerPrefs.GetInt("Weapon2" + IDCar) != 0)
                 {
@@ -447,9 +447,9 @@ public class Car : MonoBehaviour
                     HealthWeapon2 = 0;
                     CurrentWeapon2 = null;
                 }
-                foreach (GameObject S in FrontWheel)
+                foreach (GameObject wheel in FrontWheel)
                 {
-                    S.SetActive(false);
+                    wheel.SetActive(false);
                 }
                 if (PlayerPrefs.GetInt("FrontWheel" + IDCar) != 10 && PlayerPrefs.GetInt("FrontWheel" + IDCar) != 0)
                 {
@@ -463,9 +463,9 @@ public class Car : MonoBehaviour
                     Health1 = 0;
                     RigFrontWheel = null;
                 }
-                foreach (GameObject S in BackWheel)
+                foreach (GameObject wheel in BackWheel)
                 {
-                    S.SetActive(false);
+                    wheel.SetActive(false);
                 }
                 if (PlayerPrefs.GetInt("BackWheel" + IDCar) != 10 && PlayerPrefs.GetInt("BackWheel" + IDCar) != 0)
                 {
@@ -482,16 +482,16 @@ public class Car : MonoBehaviour
                 }
                 // This repeats the wheel joint hookup using the same 1-based rule. Joint 0 gets
                 // the front wheel and joint 1 the back wheel.
-                WheelJoint2D[] J = GetComponents<WheelJoint2D>();
-                for (int i = 0; i < J.Length; i++)
+                WheelJoint2D[] joints = GetComponents<WheelJoint2D>();
+                for (int i = 0; i < joints.Length; i++)
                 {
                     if (PlayerPrefs.GetInt("FrontWheel" + IDCar) != 10 && PlayerPrefs.GetInt("FrontWheel" + IDCar) != 0)
                     {
-                        J[0].connectedBody = FrontWheel[PlayerPrefs.GetInt("FrontWheel" + IDCar) - 1].GetComponent<Rigidbody2D>();
+                        joints[0].connectedBody = FrontWheel[PlayerPrefs.GetInt("FrontWheel" + IDCar) - 1].GetComponent<Rigidbody2D>();
                     }
                     if (PlayerPrefs.GetInt("BackWheel" + IDCar) != 10 && PlayerPrefs.GetInt("BackWheel" + IDCar) != 0)
                     {
-                        J[1].connectedBody = BackWheel[PlayerPrefs.GetInt("BackWheel" + IDCar) - 1].GetComponent<Rigidbody2D>();
+                        joints[1].connectedBody = BackWheel[PlayerPrefs.GetInt("BackWheel" + IDCar) - 1].GetComponent<Rigidbody2D>();
                     }
                 }
             } 
@@ -555,13 +555,13 @@ public class Car : MonoBehaviour
     /// </summary>
     public void IgnoreCollision()
     {
-        Collider2D[] A = transform.GetComponentsInChildren<Collider2D>(true);
-        for (int i = 0; i < A.Length; i++)
+        Collider2D[] colliders = transform.GetComponentsInChildren<Collider2D>(true);
+        for (int i = 0; i < colliders.Length; i++)
         {
-            for (int j = 0; j < A.Length; j++)
+            for (int j = 0; j < colliders.Length; j++)
             {
 
-                Physics2D.IgnoreCollision(A[i], A[j]);
+                Physics2D.IgnoreCollision(colliders[i], colliders[j]);
             }
         }
     }
@@ -589,24 +589,24 @@ public class Car : MonoBehaviour
     }
     public void HideColComponent()
     {
-        foreach(GameObject A in SlotAtk)
+        foreach(GameObject slot in SlotAtk)
         {
-            A.GetComponent<ChooseSlotComponent>().ControlCollider();
+            slot.GetComponent<ChooseSlotComponent>().ControlCollider();
         }
-        foreach (GameObject A in SlotWhell)
+        foreach (GameObject slot in SlotWhell)
         {
-            A.GetComponent<ChooseSlotComponent>().ControlCollider();
+            slot.GetComponent<ChooseSlotComponent>().ControlCollider();
         }
     }
     public void HideCancelComponent()
     {
-        foreach (GameObject A in SlotAtk)
+        foreach (GameObject slot in SlotAtk)
         {
-            A.GetComponent<ChooseSlotComponent>().CancelComponent.SetActive(false);
+            slot.GetComponent<ChooseSlotComponent>().CancelComponent.SetActive(false);
         }
-        foreach (GameObject A in SlotWhell)
+        foreach (GameObject slot in SlotWhell)
         {
-            A.GetComponent<ChooseSlotComponent>().CancelComponent.SetActive(false);
+            slot.GetComponent<ChooseSlotComponent>().CancelComponent.SetActive(false);
         }
     }
 
@@ -663,10 +663,10 @@ public class Car : MonoBehaviour
         if(CurrentHealth / Health <= 0.5f && !Break)
         {
             Break = true;
-            foreach(CarPart A in PartVun)
+            foreach(CarPart part in PartVun)
             {
-                A.gameObject.SetActive(true);
-                A.AddForce();
+                part.gameObject.SetActive(true);
+                part.AddForce();
             }
 
             ChangeMusic(carcrash);
@@ -699,9 +699,9 @@ public class Car : MonoBehaviour
             ChangeMusic(carcrash);
             Audio.loop = false;
             // Freezing every car body stops the surviving car from moving during the end screen.
-            foreach(GameObject A in GameControl.gamecontrol.listCar)
+            foreach(GameObject car in GameControl.gamecontrol.listCar)
             {
-                A.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Static;
+                car.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Static;
             }
 
             Cat.gameObject.SetActive(false);
@@ -710,10 +710,10 @@ public class Car : MonoBehaviour
     }
     public void ControlEndgame()
     {
-        foreach (GameObject A in GameControl.gamecontrol.listCar)
+        foreach (GameObject car in GameControl.gamecontrol.listCar)
         {
-            A.GetComponent<Car>().EFXgiatdien.SetActive(false);
-            A.GetComponent<Car>().SpineXe.state.SetAnimation(0, "idle", true);
+            car.GetComponent<Car>().EFXgiatdien.SetActive(false);
+            car.GetComponent<Car>().SpineXe.state.SetAnimation(0, "idle", true);
         }
     }
     /// <summary>
@@ -722,10 +722,10 @@ public class Car : MonoBehaviour
     /// </summary>
     void breakPart()
     {
-        foreach(CarPart A in Part)
+        foreach(CarPart part in Part)
         {
-            A.gameObject.SetActive(true);
-            A.AddForce();
+            part.gameObject.SetActive(true);
+            part.AddForce();
         }
 
         // Joints must be broken first, or the impulses below would drag the body along with the
@@ -741,15 +741,15 @@ public class Car : MonoBehaviour
         }
         if(CurrentWeapon1 != null)
         {
-            CurrentWeapon1.gameObject.SetActive(false);
+            CurrentWeapon1.SetActive(false);
         }
         if (CurrentWeapon2 != null)
         {
-            CurrentWeapon2.gameObject.SetActive(false);
+            CurrentWeapon2.SetActive(false);
         }
-        foreach(GameObject A in SlotWhell)
+        foreach(GameObject slot in SlotWhell)
         {
-            A.SetActive(false);
+            slot.SetActive(false);
         }
     }
     /// <summary>
@@ -769,14 +769,14 @@ public class Car : MonoBehaviour
             if(GameControl.gamecontrol.indexGamePlay >= 98)
             {
                 PlayerPrefs.SetInt("lastHealthAI", HealthXe);
-                PlayerPrefs.SetInt("lastDameAI", (int)Dame);
+                PlayerPrefs.SetInt("lastDameAI", Dame);
             }
 
-            foreach(UILabel A in GameControl.gamecontrol.LabelWinstreak)
+            foreach(UILabel label in GameControl.gamecontrol.LabelWinstreak)
             {
                 // The label shows the streak before this win. It is incremented after the panel
                 // appears so the tween can show the change.
-                A.text = GameControl.gamecontrol.indexWinstreak.ToString();
+                label.text = GameControl.gamecontrol.indexWinstreak.ToString();
             }
             GameControl.gamecontrol.ShowCoinRecieve();
             MenuControl.Menu.SetActivePanelIngame(MenuControl.Menu.PanelWin.name);
@@ -828,15 +828,15 @@ public class Car : MonoBehaviour
     /// </summary>
     public void HideSlot()
     {
-        foreach (GameObject A in SlotAtk)
+        foreach (GameObject slot in SlotAtk)
         {
-            A.SetActive(false);
+            slot.SetActive(false);
         }
-        foreach (GameObject A in SlotWhell)
+        foreach (GameObject slot in SlotWhell)
         {
-            if(A.GetComponent<ChooseSlotComponent>().Full)
+            if(slot.GetComponent<ChooseSlotComponent>().Full)
             {
-                A.SetActive(false);
+                slot.SetActive(false);
             }
         }
     }
