@@ -219,7 +219,7 @@ public class MenuControl : MonoBehaviourPunCallbacks
     }
     void Update()
     {
-        if(Input.GetKeyDown(KeyCode.A) == true)
+        if(Input.GetKeyDown(KeyCode.A))
         {
             PlayerPrefs.DeleteAll();
         }
@@ -404,12 +404,12 @@ public class MenuControl : MonoBehaviourPunCallbacks
             CurrentCar.CurrentWeapon2.GetComponent<Weapon>().Audio.Play();
         }
     }
-    IEnumerator Chuyencanh(bool bool1, bool bool2)
+    IEnumerator Chuyencanh(bool showMenu, bool showIdleMenu)
     {
         yield return new WaitForSeconds(1f);
-        PanelMenu.SetActive(bool1);
-        PanelIdleMenu.SetActive(bool2);
-        if (bool2)
+        PanelMenu.SetActive(showMenu);
+        PanelIdleMenu.SetActive(showIdleMenu);
+        if (showIdleMenu)
         {
             foreach (TweenPosition tween in TweenPos)
             {
@@ -417,7 +417,7 @@ public class MenuControl : MonoBehaviourPunCallbacks
                 tween.PlayForward();
             }
         }
-        else if (bool1)
+        else if (showMenu)
         {
             foreach(TweenPosition tweenpos in TweenPosPanelMenu)
             {
@@ -471,26 +471,26 @@ public class MenuControl : MonoBehaviourPunCallbacks
         }
     
     }
-    void ControlBtnSound(bool bool1, bool bool2)
+    void ControlBtnSound(bool showOn, bool showOff)
     {
         foreach(GameObject img in ImgSoundOn)
         {
-            img.SetActive(bool1);
+            img.SetActive(showOn);
         }
         foreach (GameObject img in ImgSoundOff)
         {
-            img.SetActive(bool2);
+            img.SetActive(showOff);
         }
     }
-    void ControlBtnMusic(bool bool1, bool bool2)
+    void ControlBtnMusic(bool showOn, bool showOff)
     {
         foreach (GameObject img in ImgMusicOn)
         {
-            img.SetActive(bool1);
+            img.SetActive(showOn);
         }
         foreach (GameObject img in ImgMusicOff)
         {
-            img.SetActive(bool2);
+            img.SetActive(showOff);
         }
     }
     public void BtnSound()
@@ -547,14 +547,14 @@ public class MenuControl : MonoBehaviourPunCallbacks
                 break;             
         }
         CurrentCar = Car[IDCurrentCar].GetComponent<Car>();
-        CurrentCar.GetComponent<Car>().IgnoreCollision();
-        CurrentCar.GetComponent<Car>().HideCancelComponent();
+        CurrentCar.IgnoreCollision();
+        CurrentCar.HideCancelComponent();
         CurrentCar.gameObject.SetActive(true);
         PlayerPrefs.SetInt("Car", IDCurrentCar);
         HealthXe = Scrollview[0].transform.GetChild(0).transform.GetChild(IDCurrentCar).GetComponent<ChooseWeapon>().Health;
-        foreach(UISprite _item in STT)
+        foreach(UISprite sprite in STT)
         {
-            _item.spriteName = "Vongduoi";
+            sprite.spriteName = "Vongduoi";
         }
         STT[IDCurrentCar].spriteName = "Vongtren";
         ChooseTabCar.ChooseTab();
@@ -588,14 +588,14 @@ public class MenuControl : MonoBehaviourPunCallbacks
         CurrentCar.gameObject.SetActive(true);
         PlayerPrefs.SetInt("Car", IDCurrentCar);
         HealthXe = Scrollview[0].transform.GetChild(0).transform.GetChild(IDCurrentCar).GetComponent<ChooseWeapon>().Health;
-        foreach (UISprite _item in STT)
+        foreach (UISprite sprite in STT)
         {
-            _item.spriteName = "Vongduoi";
+            sprite.spriteName = "Vongduoi";
         }
         STT[IDCurrentCar].spriteName = "Vongtren";
         ChooseTabCar.ChooseTab();
         Scrollview[0].transform.GetChild(0).transform.GetChild(IDCurrentCar).GetComponent<ChooseWeapon>().SelectWeapon();
-        CurrentCar.GetComponent<Car>().SetupCar();
+        CurrentCar.SetupCar();
         CurrentCar.ChangeMusic(CurrentCar.truck);
         CurrentCar.Audio.loop = true;
     }
@@ -852,10 +852,10 @@ public class MenuControl : MonoBehaviourPunCallbacks
     }
     public void ScaleEnergy()
     {
-        foreach(TweenColor _item in TweenEnergy)
+        foreach(TweenColor tween in TweenEnergy)
         {
-            _item.ResetToBeginning();
-            _item.PlayForward();
+            tween.ResetToBeginning();
+            tween.PlayForward();
         }
     }
     #region Photon_ready
@@ -871,10 +871,7 @@ public class MenuControl : MonoBehaviourPunCallbacks
 
         roomname = roomname.Equals(string.Empty) ? "Room " + UnityEngine.Random.Range(1000, 10000) : roomname;
 
-        byte maxplayer;
-        byte.TryParse(2.ToString(), out maxplayer);
-        maxplayer = (byte)2;
-        RoomOptions options = new RoomOptions { MaxPlayers = maxplayer };
+        RoomOptions options = new RoomOptions { MaxPlayers = 2 };
 
         PhotonNetwork.CreateRoom(roomname, options);
         SetActivePanel(PanelShowRoom.name);
@@ -948,10 +945,10 @@ public class MenuControl : MonoBehaviourPunCallbacks
 
     public override void OnJoinedRoom()
     {
-        ExitGames.Client.Photon.Hashtable damePhotonPlayer1 = new ExitGames.Client.Photon.Hashtable() { { "damage1", 10 } };
+        Hashtable damePhotonPlayer1 = new Hashtable() { { "damage1", 10 } };
         PhotonNetwork.LocalPlayer.SetCustomProperties(damePhotonPlayer1);
-        Hashtable indexAI = new Hashtable() { { "body", IDCurrentCar} };
-        PhotonNetwork.LocalPlayer.SetCustomProperties(indexAI);
+        Hashtable properties = new Hashtable() { { "body", IDCurrentCar} };
+        PhotonNetwork.LocalPlayer.SetCustomProperties(properties);
         // The garage saves each part per car as its index + 1, with 0 and 10 for an empty slot,
         // which is not sent; the receiving side indexes the part arrays with what it gets.
         foreach (string part in new string[] { "Weapon1", "Weapon2", "FrontWheel", "BackWheel" })
@@ -959,8 +956,8 @@ public class MenuControl : MonoBehaviourPunCallbacks
             int saved = PlayerPrefs.GetInt(part + (IDCurrentCar + 1));
             if (saved != 0 && saved != 10)
             {
-                indexAI = new Hashtable() { { part.ToLower(), saved - 1 } };
-                PhotonNetwork.LocalPlayer.SetCustomProperties(indexAI);
+                properties = new Hashtable() { { part.ToLower(), saved - 1 } };
+                PhotonNetwork.LocalPlayer.SetCustomProperties(properties);
             }
         }
     }
@@ -995,14 +992,14 @@ public class MenuControl : MonoBehaviourPunCallbacks
             if (changedProps.ContainsKey("frontwheel") && changedProps.TryGetValue("frontwheel", out object frontwheel))
             {
                 AI[IDAI].GetComponent<Car>().FrontWheel[(int)frontwheel].SetActive(true);
-                WheelJoint2D[] AIWheel = AI[IDAI].GetComponent<Car>().transform.GetComponents<WheelJoint2D>();
-                AIWheel[0].connectedBody = AI[IDAI].GetComponent<Car>().FrontWheel[(int)frontwheel].GetComponent<Rigidbody2D>();
+                WheelJoint2D[] joints = AI[IDAI].GetComponent<Car>().transform.GetComponents<WheelJoint2D>();
+                joints[0].connectedBody = AI[IDAI].GetComponent<Car>().FrontWheel[(int)frontwheel].GetComponent<Rigidbody2D>();
             }
             if (changedProps.ContainsKey("backwheel") && changedProps.TryGetValue("backwheel", out object backwheel))
             {
                 AI[IDAI].GetComponent<Car>().BackWheel[(int)backwheel].SetActive(true);
-                WheelJoint2D[] AIWheel = AI[IDAI].GetComponent<Car>().transform.GetComponents<WheelJoint2D>();
-                AIWheel[1].connectedBody = AI[IDAI].GetComponent<Car>().BackWheel[(int)backwheel].GetComponent<Rigidbody2D>();
+                WheelJoint2D[] joints = AI[IDAI].GetComponent<Car>().transform.GetComponents<WheelJoint2D>();
+                joints[1].connectedBody = AI[IDAI].GetComponent<Car>().BackWheel[(int)backwheel].GetComponent<Rigidbody2D>();
             }
         }
     }
