@@ -92,7 +92,7 @@ public class AI : MonoBehaviour
         }
         else   if (collision.gameObject.tag == bullet)
         {
-            GetComponent<Car>().Hit(collision.gameObject.transform.GetComponent<Weapon>().Dame);
+            GetComponent<Car>().Hit(collision.gameObject.GetComponent<Weapon>().Dame);
             if (collision.gameObject.GetComponent<Weapon>().HealthBullet == 1)
             {
                 GameControl.gamecontrol.CreatPartical(GameControl.gamecontrol.exploreGattlingGun, collision.transform.position, 1, null);
@@ -103,7 +103,7 @@ public class AI : MonoBehaviour
             Destroy(collision.gameObject);
             // Destroy only takes effect at the end of the frame, so the Weapon can still be read
             // here after the call above.
-            switch (collision.gameObject.transform.GetComponent<Weapon>().IDType)
+            switch (collision.gameObject.GetComponent<Weapon>().IDType)
             {
                 case 0:
                     PushBack(transform, collision.transform, 0);

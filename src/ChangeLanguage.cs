@@ -2,9 +2,6 @@ using UnityEngine;
 
 public class ChangeLanguage : MonoBehaviour
 {
-    /// <summary>
-    /// Empty Unity callbacks; these can be removed.
-    /// </summary>
     private void Start()
     {
     }

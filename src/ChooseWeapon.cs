@@ -222,9 +222,9 @@ public class ChooseWeapon : MonoBehaviour
                 CurrentCar = Menu.Car[ID].GetComponent<Car>();
                 CurrentCar.IgnoreCollision();
                 Menu.IDCurrentCar = ID;
-                foreach (UISprite a in Menu.STT)
+                foreach (UISprite sprite in Menu.STT)
                 {
-                    a.spriteName = "Vongduoi";
+                    sprite.spriteName = "Vongduoi";
                 }
                 Menu.STT[ID].spriteName = "Vongtren";
 

@@ -37,7 +37,7 @@ public class ComponentTakeCoin : MonoBehaviour
 		{
 			if((Time.time - timeStart) < time) {
 				yield return new WaitForSeconds(time/to);
-				value = (float)Mathf.Lerp(from, to,(Time.time - timeStart) / time);
+				value = Mathf.Lerp(from, to,(Time.time - timeStart) / time);
 			}
 			SpriteCurrentvalue.fillAmount=value / to;
 		}

@@ -104,21 +104,21 @@ public class GameControl : MonoBehaviour
 
     public void BtnWatchVideoToX2Coin()
     {
-        UnityEvent unityEvent = new UnityEvent();
-        unityEvent.AddListener(() =>
+        UnityEvent success = new UnityEvent();
+        success.AddListener(() =>
         {
             // The label counts up from the base reward to double the reward, and CoinReceive more
             // coins are credited on top of the amount already added.
             StartCoroutine(CountdownCoin(Coinhientai, CoinReceive * 2, 0.2f));
             CoinControl.Coincontrol.AddCoin(CoinReceive, 0.2f);
-            BtnX2Coin.gameObject.SetActive(false);
+            BtnX2Coin.SetActive(false);
         });
-        UnityEvent unityEvent2 = new UnityEvent();
-        unityEvent2.AddListener(() =>
+        UnityEvent fail = new UnityEvent();
+        fail.AddListener(() =>
         {
-            BtnX2Coin.gameObject.SetActive(false);
+            BtnX2Coin.SetActive(false);
         });
-        LormeTix.Bridge.BridgeController.instance.ShowRewardedAd(unityEvent, unityEvent2);
+        LormeTix.Bridge.BridgeController.instance.ShowRewardedAd(success, fail);
     }
 
     
@@ -230,9 +230,9 @@ public class GameControl : MonoBehaviour
         {
             label.text = indexWinstreak.ToString();
         }
-        foreach (UILabel label2 in LabelBestWinstreak)
+        foreach (UILabel label in LabelBestWinstreak)
         {
-            label2.text = "Best Win Streak : " + PlayerPrefs.GetInt("BestWintreak");
+            label.text = "Best Win Streak : " + PlayerPrefs.GetInt("BestWintreak");
         }
     }
 
@@ -346,6 +346,6 @@ public class GameControl : MonoBehaviour
         GameObject explore = Instantiate(partical, position, partical.transform.rotation);
         explore.transform.SetParent(parent);
         explore.transform.localRotation = explore.transform.rotation;
-        Destroy(explore.gameObject, time);
+        Destroy(explore, time);
     }
 }

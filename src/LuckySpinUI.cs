@@ -29,8 +29,8 @@ public class LuckySpinUI : MonoBehaviour
     public SpinSlot[] slots;
 
     private bool spinning;
-    public UnityEngine.Transform wheel;
-    public UnityEngine.GameObject panel;
+    public Transform wheel;
+    public GameObject panel;
 
     private float baseSpeed = 500;
 
@@ -217,7 +217,7 @@ public class LuckySpinUI : MonoBehaviour
     private void Reward(SpinSlot prize)
     {
         string sName = string.Empty;
-        String sIcon = String.Empty;
+        string sIcon = string.Empty;
         List<int> hats = new List<int>();
 		Debug.Log (prize.num);
         switch (prize.sType)
@@ -276,8 +276,6 @@ public class LuckySpinUI : MonoBehaviour
         minus = 0;       
         foreach (var slot in slots)
         {
-            int buyCount = -1;
-            float sumUsed = 0;
             switch (slot.sType)
             {
                 case SLOT_TYPE.COIN:
