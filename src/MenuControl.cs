@@ -297,7 +297,7 @@ public class MenuControl : MonoBehaviourPunCallbacks
             AI[rd].SetActive(true);
             rdAI = rd;
             GameControl.gamecontrol.listCar.Add(Car[IDCurrentCar]);
-            GameControl.gamecontrol.listCar.Add(AI[rd].gameObject);
+            GameControl.gamecontrol.listCar.Add(AI[rd]);
             AI[rd].GetComponent<Car>().HideSlot();
             PlayerPrefs.SetInt("IDCarAI",rdAI);
         }
@@ -306,7 +306,7 @@ public class MenuControl : MonoBehaviourPunCallbacks
             rdAI = PlayerPrefs.GetInt("IDCarAI");
             AI[rdAI].SetActive(true);
             GameControl.gamecontrol.listCar.Add(Car[IDCurrentCar]);
-            GameControl.gamecontrol.listCar.Add(AI[rdAI].gameObject);
+            GameControl.gamecontrol.listCar.Add(AI[rdAI]);
             AI[rdAI].GetComponent<Car>().HideSlot();
         }
         if (CurrentCar.CurrentWeapon1 !=null)
@@ -977,7 +977,7 @@ public class MenuControl : MonoBehaviourPunCallbacks
                 if (isStart)
                 {
                     GameControl.gamecontrol.listCar.Add(Car[IDCurrentCar]);
-                    GameControl.gamecontrol.listCar.Add(AI[(int)index].gameObject);
+                    GameControl.gamecontrol.listCar.Add(AI[(int)index]);
                     ControlStartGamePhoton();
                 }
             }

@@ -76,7 +76,6 @@ namespace UnityEngine
 
         internal void SetTransform(Transform t) { transform = t; t.gameObject = this; components.Add(t); }
 
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return active; } }
 
         public bool activeInHierarchy
